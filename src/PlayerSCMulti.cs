@@ -402,7 +402,9 @@ public class PlayerSCMulti : PunBehaviour {
 
                 // Keeps the angle actually reached, so the next turn starts from where the figure
                 // is.
-                ToPos[1] = new Vector4(ToPos[1].x, (int)(Player3DCln.localEulerAngles.y), ToPos[1].z, ToPos[1].w);
+                if (Mz3D) {
+                    ToPos[1] = new Vector4(ToPos[1].x, (int)(Player3DCln.localEulerAngles.y), ToPos[1].z, ToPos[1].w);
+                }
 
                 //update percntg
                 if (Mz3D) {

@@ -112,6 +112,7 @@ public class RecreateMaze : MonoBehaviour
 
     }
 
+    mazegenSC.Rebuilt(AllCells, Clmns);
     Multimanager.SetPlayerInitPos();
 
     SetupCam();

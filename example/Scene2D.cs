@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine's part for the 2D maze: the menu scene that stores the difficulty, and the maze scene
+/// built in code as the game's scene would hold it, wired and then loaded.
+/// </summary>
+public class Scene2D
+{
+    public managerSC Manager;
+    public MazeGen Maze;
+    public PlayerSC Player;
+    public Bot2d Bot;
+    public MultiPManager Multi;
+    public FireSC Fire;
+    public AutoBtn Auto;
+    public GameObject CellPref;
+    public Transform Entrance;
+    public RecreateMaze Recreate;
+
+    public const float Scale = 1 / 3.5f;
+
+    /// <summary>
+    /// Registers the menu and the maze scene and loads them in turn. With bot a Bot2d races the
+    /// player; with fire a hazard is placed after the maze is built; rebuilt leaves the maze to
+    /// RecreateMaze.
+    /// </summary>
+    public static Scene2D Load(bool bot = false, bool thriller = false, bool fire = false, bool rebuilt = false)
+    {
+        var s = new Scene2D();
+        Engine.AddScene("Intro", () =>
+        {
+            var slider = Obj("Difficulty").AddComponent<Slider>();
+            slider.maxValue = 100;
+            slider.gameObject.AddComponent<DiffcSlider>().DiffTxt = Obj("DiffTxt").AddComponent<Text>();
+        });
+        Engine.AddScene("Maze", () => s.Build(bot, thriller, fire, rebuilt));
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Engine.Frame();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+        Engine.Frame();
+        return s;
+    }
+
+    public static GameObject Obj(string name, Transform parent = null, string tag = "Untagged", int layer = 0)
+    {
+        var go = new GameObject(name) { tag = tag, layer = layer };
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static T Ui<T>(string name, bool active = true) where T : Component, new()
+    {
+        var go = Obj(name);
+        go.SetActive(active);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A cell: turned back against the maze's parent so that its walls U, D, R, L (tag "wl", layer 9)
+    /// and its centre Cntr (layer 14) lie in x and y, each with a 2D and a 3D collider.
+    /// </summary>
+    public static GameObject MakeCell(Transform parent)
+    {
+        var cell = Obj("Cell", parent);
+        cell.transform.localEulerAngles = new Vector3(90, 0, 0);
+        var sc = cell.AddComponent<CellSC>();
+        sc.Up = Side(cell, "U", 0, 1.75f, 3.5f, 0.3f);
+        sc.Dn = Side(cell, "D", 0, -1.75f, 3.5f, 0.3f);
+        sc.Ri = Side(cell, "R", 1.75f, 0, 0.3f, 3.5f);
+        sc.Le = Side(cell, "L", -1.75f, 0, 0.3f, 3.5f);
+        var centre = Side(cell, "Cntr", 0, 0, 0.5f, 0.5f);
+        centre.tag = "Untagged";
+        centre.layer = 14;
+        sc.CenterSP = centre.GetComponent<SpriteRenderer>();
+        sc.CenterTr = centre.transform;
+        return cell;
+    }
+
+    static GameObject Side(GameObject cell, string name, float x, float y, float w, float h)
+    {
+        var side = Obj(name, cell.transform, "wl", 9);
+        side.transform.localPosition = new Vector3(x, y, 0);
+        side.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+        side.AddComponent<BoxCollider>().size = new Vector3(w, h, 1);
+        side.AddComponent<SpriteRenderer>();
+        return side;
+    }
+
+    void Build(bool bot, bool thriller, bool fire, bool rebuilt)
+    {
+        var prefabs = Obj("Prefabs");
+        prefabs.SetActive(false);
+        CellPref = MakeCell(prefabs.transform);
+        var track = Obj("Track", prefabs.transform);
+        track.AddComponent<SpriteRenderer>().size = new Vector2(0, 0.2f);
+
+        var camera = Obj("Camera").AddComponent<Camera>();
+        camera.transform.position = new Vector3(0, 0, -10);
+        Manager = Obj("Manager", null, "Manager").AddComponent<managerSC>();
+        Manager.Cam = camera;
+        Manager.MssgTxt = Ui<Text>("Message", false);
+        Manager.GameOverP = Ui<Text>("GameOver", false).gameObject;
+        Manager.Heroes = new Sprite[17];
+        for (int i = 0; i < Manager.Heroes.Length; i++)
+        {
+            Manager.Heroes[i] = new Sprite { name = "hero_" + i };
+        }
+
+        // the maze lies in x and y: the parent turns local z onto y, a cell is one unit wide, and row
+        // 0 sits at y = 0 with its entrance one cell below
+        var mazeP = Obj("Maze");
+        mazeP.transform.position = new Vector3(0, 0, -9 * Scale);
+        mazeP.transform.localEulerAngles = new Vector3(-90, 0, 0);
+        mazeP.transform.localScale = Vector3.one * Scale;
+        var right = Entry(mazeP.transform, 0, true);
+        var left = Entry(mazeP.transform, -3.5f, false);
+        Entrance = right.transform;
+
+        Maze = Obj("MazeGen").AddComponent<MazeGen>();
+        Maze.enabled = !rebuilt;
+        Maze.CellPref = CellPref;
+        Maze.MazePG = mazeP.transform;
+        Maze.Thriller = thriller;
+        Maze.manager = Manager;
+        Maze.StartPos = Entrance;
+        Maze.KeyT = Obj("Key").transform;
+        Maze.Lock = Obj("Lock").transform;
+        Manager.KeyObj = Maze.KeyT.gameObject;
+        Manager.LockObj = Maze.Lock.gameObject;
+
+        Player = Obj("Player", null, "Player").AddComponent<PlayerSC>();
+        Player.gameObject.AddComponent<SpriteRenderer>();
+        Player.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        Player.manager = Manager;
+        Player.MazeGenSC = Maze;
+        Player.TrackPref = track;
+        Player.TracksP = Obj("Tracks").transform;
+        for (int i = 0; i < 4; i++)
+        {
+            Player.ArrowsL.Add(Obj("Arrow" + i, Player.transform).AddComponent<Animator>());
+        }
+        Player.TrailTr = Obj("Trail", Player.transform);
+        Player.StepSFX = Player.gameObject.AddComponent<AudioSource>();
+        Player.ObstSFX = Obj("ObstSFX").AddComponent<AudioSource>();
+        Player.ManualBtn = Ui<Text>("Manual", false).gameObject;
+        Player.MyKeyIcon = Ui<Image>("MyKey");
+        Maze.Player = Player;
+        Auto = Ui<Text>("Auto").gameObject.AddComponent<AutoBtn>();
+        Auto.playersc = Player;
+        Auto.manager = Manager;
+
+        if (fire)
+        {
+            var hazard = Obj("Fire", null, "Obst");
+            hazard.SetActive(false);
+            hazard.AddComponent<Animator>();
+            var box = hazard.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(0.3f, 0.3f);
+            box.isTrigger = true;
+            Fire = hazard.AddComponent<FireSC>();
+            Fire.MazeGenSc = Maze;
+            Maze.Fires.Add(hazard);
+        }
+        if (bot || rebuilt)
+        {
+            Multi = Obj("MultiPManager", null, "MultiPManager").AddComponent<MultiPManager>();
+            Multi.manager = Manager;
+            Multi.Player = Player;
+            Multi.MazeGenSC = Maze;
+            Multi.StartPosA = Entrance;
+            Multi.StartPosB = left.transform;
+            Multi.WaitPanel = Ui<Text>("Wait").gameObject;
+            Multi.LostPanel = Ui<Text>("Lost", false).gameObject;
+            Multi.KeyBar = Ui<Slider>("KeyBar");
+            Multi.ExitBar = Ui<Slider>("ExitBar");
+            Multi.BarFace = Ui<Image>("Face");
+            Multi.InvisDialogP = Ui<Text>("Invisible", false).gameObject;
+            Multi.EnemKeyIcon = Ui<Image>("EnemyKey");
+            Multi.EnemKeySFX = Obj("EnemyKeySFX").AddComponent<AudioSource>();
+            Manager.multiManager = Multi;
+            Maze.Multimanager = Multi;
+        }
+        if (bot)
+        {
+            Bot = Obj("Bot").AddComponent<Bot2d>();
+            Bot.gameObject.AddComponent<SpriteRenderer>();
+            Bot.startPos = left.transform;
+            Bot.manager = Manager;
+            Bot.MazeGenSC = Maze;
+            Bot.multiManager = Multi;
+            Bot.BotIcon = Ui<Image>("BotIcon");
+            Bot.PlayerIcon = Ui<Image>("PlayerIcon");
+            Bot.BotKeyIcon = Ui<Image>("BotKey");
+            Multi.Bot = Bot.gameObject;
+            Maze.Bot = Bot.gameObject;
+        }
+        if (rebuilt)
+        {
+            Recreate = Obj("Recreate").AddComponent<RecreateMaze>();
+            Recreate.mazegenSC = Maze;
+            Recreate.CellPref = CellPref;
+            Recreate.MazePG = mazeP.transform;
+            Recreate.KeyT = Maze.KeyT;
+            Recreate.Lock = Maze.Lock;
+            Recreate.StartPos = Obj("StartPos").transform;
+            Recreate.Multimanager = Multi;
+            Recreate.manager = Manager;
+            Recreate.MzlvlAutoManager = Obj("Colours").AddComponent<AutoMzManager>();
+            Recreate.MzlvlAutoManager.CellPref = CellPref;
+            Recreate.MzlvlAutoManager.Palette = new[] { Color.white, Color.cyan };
+            Multi.StartPosA = Recreate.StartPos;
+        }
+    }
+
+    /// <summary>
+    /// An entrance cell in row -1, below the start (x 0) or left of that (x -3.5); the two are
+    /// joined, and the one below the start opens up into it.
+    /// </summary>
+    GameObject Entry(Transform mazeP, float x, bool belowStart)
+    {
+        var cell = Object.Instantiate(CellPref, mazeP);
+        cell.transform.localPosition = new Vector3(-1.87f + x, -9, -3.5f);
+        var sc = cell.GetComponent<CellSC>();
+        sc.Entrance = true;
+        (belowStart ? sc.Le : sc.Ri).SetActive(false);
+        sc.Up.SetActive(!belowStart);
+        return cell;
+    }
+}

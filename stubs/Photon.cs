@@ -1,0 +1,50 @@
+// Stand-in for the Photon networking library (PUN): the game server is not rebuilt. This is an
+// in-process room: an RPC to Others runs the named [PunRPC] method on every other copy of the same view
+// (same viewID) in this process; AllViaServer runs it on the sender's copy too.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Photon
+{
+    public class PunBehaviour : MonoBehaviour
+    {
+        public PhotonView photonView => GetComponent<PhotonView>();
+    }
+}
+
+[AttributeUsage(AttributeTargets.Method)]
+public class PunRPC : Attribute { }
+
+public enum PhotonTargets { Others, AllViaServer }
+
+public static class PhotonNetwork
+{
+    public static bool isMasterClient;
+}
+
+public class PhotonView : MonoBehaviour
+{
+    public int viewID;
+    public bool isMine;
+
+    public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+    {
+        foreach (var view in Engine.All.Select(g => g.GetComponent<PhotonView>()).Where(v => v && v.viewID == viewID).ToList())
+        {
+            if (view == this && target == PhotonTargets.Others || !view.gameObject.activeInHierarchy)
+            {
+                continue;
+            }
+            foreach (var script in view.gameObject.GetComponentsInChildren<MonoBehaviour>().Where(s => s.gameObject == view.gameObject))
+            {
+                var method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (method != null && method.IsDefined(typeof(PunRPC)))
+                {
+                    Engine.Send(script, methodName, parameters);
+                }
+            }
+        }
+    }
+}
