@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Plays the 2D maze in a terminal: one swipe a line (u, d, l, r); after each the maze is printed with
 /// the player (P), key (K), exit (E) and bot (B), and the message the manager shows.
-/// Options: --seed N fixes the maze, --bot races the computer opponent.
+/// Options: --seed N fixes the maze, --bot races the computer opponent, who goes on alone once the
+/// input ends.
 /// </summary>
 public static class Program
 {
@@ -36,6 +37,21 @@ public static class Program
                 Engine.Frame();
                 still = s.Player.transform.position == last ? still + 1 : 0;
             }
+            Console.WriteLine(Screen(s));
+        }
+        // with no more swipes the race goes on until someone escapes
+        string shown = null;
+        for (int i = 0; s.Bot && !Over(s) && i < 30000; i++)
+        {
+            Engine.Frame();
+            var message = s.Manager.MssgTxt;
+            if (message.gameObject.activeSelf && message.text != shown)
+            {
+                Console.WriteLine("Message: " + (shown = message.text));
+            }
+        }
+        if (s.Bot)
+        {
             Console.WriteLine(Screen(s));
         }
         return 0;

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,20 +13,19 @@ public class Scene2D
     public PlayerSC Player;
     public Bot2d Bot;
     public MultiPManager Multi;
-    public FireSC Fire;
     public AutoBtn Auto;
     public GameObject CellPref;
+    // the entrance below the start, and the one left of it where the bot waits
     public Transform Entrance;
-    public RecreateMaze Recreate;
+    public Transform Waiting;
 
     public const float Scale = 1 / 3.5f;
 
     /// <summary>
     /// Registers the menu and the maze scene and loads them in turn. With bot a Bot2d races the
-    /// player; with fire a hazard is placed after the maze is built; rebuilt leaves the maze to
-    /// RecreateMaze.
+    /// player; more adds to the maze scene before it is loaded.
     /// </summary>
-    public static Scene2D Load(bool bot = false, bool thriller = false, bool fire = false, bool rebuilt = false)
+    public static Scene2D Load(bool bot = false, bool thriller = false, Action<Scene2D> more = null)
     {
         var s = new Scene2D();
         Engine.AddScene("Intro", () =>
@@ -35,7 +34,7 @@ public class Scene2D
             slider.maxValue = 100;
             slider.gameObject.AddComponent<DiffcSlider>().DiffTxt = Obj("DiffTxt").AddComponent<Text>();
         });
-        Engine.AddScene("Maze", () => s.Build(bot, thriller, fire, rebuilt));
+        Engine.AddScene("Maze", () => s.Build(bot, thriller, more));
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         Engine.Frame();
         UnityEngine.SceneManagement.SceneManager.LoadScene(1);
@@ -50,7 +49,7 @@ public class Scene2D
         return go;
     }
 
-    static T Ui<T>(string name, bool active = true) where T : Component, new()
+    public static T Ui<T>(string name, bool active = true) where T : Component, new()
     {
         var go = Obj(name);
         go.SetActive(active);
@@ -88,7 +87,7 @@ public class Scene2D
         return side;
     }
 
-    void Build(bool bot, bool thriller, bool fire, bool rebuilt)
+    void Build(bool bot, bool thriller, Action<Scene2D> more)
     {
         var prefabs = Obj("Prefabs");
         prefabs.SetActive(false);
@@ -114,12 +113,10 @@ public class Scene2D
         mazeP.transform.position = new Vector3(0, 0, -9 * Scale);
         mazeP.transform.localEulerAngles = new Vector3(-90, 0, 0);
         mazeP.transform.localScale = Vector3.one * Scale;
-        var right = Entry(mazeP.transform, 0, true);
-        var left = Entry(mazeP.transform, -3.5f, false);
-        Entrance = right.transform;
+        Entrance = Entry(mazeP.transform, 0, true).transform;
+        Waiting = Entry(mazeP.transform, -3.5f, false).transform;
 
         Maze = Obj("MazeGen").AddComponent<MazeGen>();
-        Maze.enabled = !rebuilt;
         Maze.CellPref = CellPref;
         Maze.MazePG = mazeP.transform;
         Maze.Thriller = thriller;
@@ -151,42 +148,12 @@ public class Scene2D
         Auto.playersc = Player;
         Auto.manager = Manager;
 
-        if (fire)
-        {
-            var hazard = Obj("Fire", null, "Obst");
-            hazard.SetActive(false);
-            hazard.AddComponent<Animator>();
-            var box = hazard.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(0.3f, 0.3f);
-            box.isTrigger = true;
-            Fire = hazard.AddComponent<FireSC>();
-            Fire.MazeGenSc = Maze;
-            Maze.Fires.Add(hazard);
-        }
-        if (bot || rebuilt)
-        {
-            Multi = Obj("MultiPManager", null, "MultiPManager").AddComponent<MultiPManager>();
-            Multi.manager = Manager;
-            Multi.Player = Player;
-            Multi.MazeGenSC = Maze;
-            Multi.StartPosA = Entrance;
-            Multi.StartPosB = left.transform;
-            Multi.WaitPanel = Ui<Text>("Wait").gameObject;
-            Multi.LostPanel = Ui<Text>("Lost", false).gameObject;
-            Multi.KeyBar = Ui<Slider>("KeyBar");
-            Multi.ExitBar = Ui<Slider>("ExitBar");
-            Multi.BarFace = Ui<Image>("Face");
-            Multi.InvisDialogP = Ui<Text>("Invisible", false).gameObject;
-            Multi.EnemKeyIcon = Ui<Image>("EnemyKey");
-            Multi.EnemKeySFX = Obj("EnemyKeySFX").AddComponent<AudioSource>();
-            Manager.multiManager = Multi;
-            Maze.Multimanager = Multi;
-        }
         if (bot)
         {
+            AddMulti();
             Bot = Obj("Bot").AddComponent<Bot2d>();
             Bot.gameObject.AddComponent<SpriteRenderer>();
-            Bot.startPos = left.transform;
+            Bot.startPos = Waiting;
             Bot.manager = Manager;
             Bot.MazeGenSC = Maze;
             Bot.multiManager = Multi;
@@ -196,22 +163,31 @@ public class Scene2D
             Multi.Bot = Bot.gameObject;
             Maze.Bot = Bot.gameObject;
         }
-        if (rebuilt)
-        {
-            Recreate = Obj("Recreate").AddComponent<RecreateMaze>();
-            Recreate.mazegenSC = Maze;
-            Recreate.CellPref = CellPref;
-            Recreate.MazePG = mazeP.transform;
-            Recreate.KeyT = Maze.KeyT;
-            Recreate.Lock = Maze.Lock;
-            Recreate.StartPos = Obj("StartPos").transform;
-            Recreate.Multimanager = Multi;
-            Recreate.manager = Manager;
-            Recreate.MzlvlAutoManager = Obj("Colours").AddComponent<AutoMzManager>();
-            Recreate.MzlvlAutoManager.CellPref = CellPref;
-            Recreate.MzlvlAutoManager.Palette = new[] { Color.white, Color.cyan };
-            Multi.StartPosA = Recreate.StartPos;
-        }
+        more?.Invoke(this);
+    }
+
+    /// <summary>
+    /// The match manager with its wait and lost panels, the opponent's progress bars, face, key icon
+    /// and sound.
+    /// </summary>
+    public void AddMulti()
+    {
+        Multi = Obj("MultiPManager", null, "MultiPManager").AddComponent<MultiPManager>();
+        Multi.manager = Manager;
+        Multi.Player = Player;
+        Multi.MazeGenSC = Maze;
+        Multi.StartPosA = Entrance;
+        Multi.StartPosB = Waiting;
+        Multi.WaitPanel = Ui<Text>("Wait").gameObject;
+        Multi.LostPanel = Ui<Text>("Lost", false).gameObject;
+        Multi.KeyBar = Ui<Slider>("KeyBar");
+        Multi.ExitBar = Ui<Slider>("ExitBar");
+        Multi.BarFace = Ui<Image>("Face");
+        Multi.InvisDialogP = Ui<Text>("Invisible", false).gameObject;
+        Multi.EnemKeyIcon = Ui<Image>("EnemyKey");
+        Multi.EnemKeySFX = Obj("EnemyKeySFX").AddComponent<AudioSource>();
+        Manager.multiManager = Multi;
+        Maze.Multimanager = Multi;
     }
 
     /// <summary>
@@ -220,7 +196,7 @@ public class Scene2D
     /// </summary>
     GameObject Entry(Transform mazeP, float x, bool belowStart)
     {
-        var cell = Object.Instantiate(CellPref, mazeP);
+        var cell = UnityEngine.Object.Instantiate(CellPref, mazeP);
         cell.transform.localPosition = new Vector3(-1.87f + x, -9, -3.5f);
         var sc = cell.GetComponent<CellSC>();
         sc.Entrance = true;
