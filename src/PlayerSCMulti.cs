@@ -426,7 +426,7 @@ public class PlayerSCMulti : PunBehaviour {
                 if (ToPos.Count <= 1) {
                     lock1 = false;
                 } //else ifnot lerp speed should be normal not as long as its going straight, only corners should update speed
-                else if (ToPos[1].w != 3) {
+                else if (Mz3D && ToPos[1].w != 3) {
                     ToPos[1] = new Vector4(ToPos[1].x, ToPos[0].y, ToPos[1].z, ToPos[1].w);
                 }
             }
