@@ -15,6 +15,11 @@ public abstract class GameTest
 {
     protected GameTest()
     {
+        Fresh();
+    }
+
+    protected static void Fresh()
+    {
         Engine.Reset();
         UnityEngine.Random.InitState(3);
         foreach (var f in typeof(managerSC).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
@@ -47,9 +52,9 @@ public abstract class GameTest
     }
 
     /// <summary>Builds a scene in code, as the engine loads one, and loads it.</summary>
-    protected static void Scene(Action build)
+    protected static void Scene(Action build, string name = "Test")
     {
-        Engine.AddScene("Test", build);
+        Engine.AddScene(name, build);
         UnityEngine.SceneManagement.SceneManager.LoadScene(UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings - 1);
     }
 }

@@ -378,7 +378,20 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return Engine.Active; }
         public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex); }
         public static void LoadScene(string sceneName) { Engine.LoadScene(Engine.Scenes.FindIndex(s => s.Key == sceneName)); }
-        internal static void Loaded(Scene scene) { sceneLoaded?.Invoke(scene, LoadSceneMode.Single); }
+        internal static void Loaded(Scene scene)
+        {
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(scene, LoadSceneMode.Single);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError("sceneLoaded: " + e);
+                }
+            }
+        }
         internal static void Clear() { sceneLoaded = null; }
     }
 }
