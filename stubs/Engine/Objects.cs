@@ -50,8 +50,6 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
-
         /// <summary>Copies what the engine would serialise: every field but the engine's own links,
         /// with references into the copied hierarchy pointed at the copies, and lists copied.</summary>
         static void CopyFields(Component from, Component to, Dictionary<object, object> map)
@@ -140,7 +138,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -149,7 +146,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 

@@ -24,10 +24,9 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : ColliderBase
+    public abstract class Collider : ColliderBase
     {
         internal override bool Flat => false;
-        internal override void Box(out Vector3 min, out Vector3 max) { min = max = transform.position; }
     }
 
     public class BoxCollider : Collider
@@ -37,10 +36,9 @@ namespace UnityEngine
         internal override void Box(out Vector3 min, out Vector3 max) { Box(center, size / 2, out min, out max); }
     }
 
-    public class Collider2D : ColliderBase
+    public abstract class Collider2D : ColliderBase
     {
         internal override bool Flat => true;
-        internal override void Box(out Vector3 min, out Vector3 max) { min = max = transform.position; }
     }
 
     public class BoxCollider2D : Collider2D
