@@ -42,6 +42,7 @@ namespace UnityEngine
                     }
                 }
                 clone.name = source.name + "(Clone)";
+                clone.transform.Moved();
             }
             if (clone.activeInHierarchy)
             {
@@ -115,8 +116,8 @@ namespace UnityEngine
             {
                 Engine.Deactivate(go);
             }
-            go.transform.SetParent(null, false);
             go.Kill();
+            go.transform.SetParent(null, false);
         }
 
         public static void DontDestroyOnLoad(Object obj)
