@@ -220,7 +220,6 @@ namespace UnityEngine
             {
                 var hits = new List<KeyValuePair<Collider, Vector3>>();
                 body.Step(hits);
-                var own = body.GetComponent<Collider>();
                 foreach (var hit in hits.Where(h => !body.touching.Contains(h.Key)))
                 {
                     var point = new[] { new ContactPoint { point = hit.Value } };

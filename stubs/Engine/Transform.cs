@@ -75,7 +75,12 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
-            Vector3 pos = position, rot = eulerAngles;
+            Vector3 pos = Vector3.zero, rot = Vector3.zero;
+            if (worldPositionStays)
+            {
+                pos = position;
+                rot = eulerAngles;
+            }
             bool was = gameObject.activeInHierarchy;
             if (up_ != null)
             {
