@@ -13,7 +13,6 @@ public class managerSC : MonoBehaviour
 
     // the run's seconds are counted while Sttime is set; the bots turn it off
     public bool Sttime = true;
-    public float RunTime;
 
     public Sprite[] Heroes;
     public bool NoInternet;
@@ -83,10 +82,6 @@ public class managerSC : MonoBehaviour
 
     void Update()
     {
-        if (Sttime)
-        {
-            RunTime += Time.deltaTime;
-        }
         if (MssgTmr > 0)
         {
             MssgTmr -= Time.deltaTime;

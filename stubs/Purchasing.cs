@@ -30,7 +30,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id, storeSpecificId;
-        public ProductType type;
     }
 
     public class ProductMetadata
@@ -51,8 +50,8 @@ namespace UnityEngine.Purchasing
 
         public Product(string id, ProductType type)
         {
-            definition = new ProductDefinition { id = id, storeSpecificId = id, type = type };
-            metadata = new ProductMetadata { localizedPrice = Prices.TryGetValue(id, out decimal p) ? p : 0.99m };
+            definition = new ProductDefinition { id = id, storeSpecificId = id };
+            metadata = new ProductMetadata { localizedPrice = Prices[id] };
         }
     }
 

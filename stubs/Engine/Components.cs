@@ -96,9 +96,9 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float minValue, maxValue = 1;
+        public float maxValue = 1;
         float at;
-        public float value { get { return at; } set { at = value < minValue ? minValue : value > maxValue ? maxValue : value; } }
+        public float value { get { return at; } set { at = value < 0 ? 0 : value > maxValue ? maxValue : value; } }
     }
 }
 

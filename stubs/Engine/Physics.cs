@@ -52,7 +52,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool useGravity = true;
-        public float mass = 1;
         [NonSerialized] Vector3 force;
         [NonSerialized] Vector3? target;
         [NonSerialized] internal HashSet<Collider> touching = new HashSet<Collider>();
@@ -65,7 +64,7 @@ namespace UnityEngine
         internal void Step(List<KeyValuePair<Collider, Vector3>> hits)
         {
             float dt = Engine.Step;
-            velocity += force * (dt / mass) + (useGravity ? new Vector3(0, -9.81f * dt, 0) : Vector3.zero);
+            velocity += force * dt + (useGravity ? new Vector3(0, -9.81f * dt, 0) : Vector3.zero);
             force = Vector3.zero;
             Vector3 delta = velocity * dt + (target.HasValue ? target.Value - transform.position : Vector3.zero);
             target = null;
@@ -122,24 +121,19 @@ namespace UnityEngine
     public class Collision
     {
         public Transform transform;
-        public GameObject gameObject;
         public ContactPoint[] contacts;
     }
 
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
         public float distance;
-        public Vector3 point;
     }
 
     public struct RaycastHit2D
     {
         public Transform transform;
         public Collider2D collider;
-        public float distance;
-        public Vector2 point;
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -153,7 +147,7 @@ namespace UnityEngine
         {
             float distance;
             var hit = Cast(origin, direction, maxDistance, layerMask, false, out distance);
-            hitInfo = new RaycastHit { transform = hit?.transform, collider = hit as Collider, distance = distance, point = origin + direction / direction.magnitude * distance };
+            hitInfo = new RaycastHit { transform = hit?.transform, distance = distance };
             return hit != null;
         }
 
@@ -223,8 +217,8 @@ namespace UnityEngine
                 foreach (var hit in hits.Where(h => !body.touching.Contains(h.Key)))
                 {
                     var point = new[] { new ContactPoint { point = hit.Value } };
-                    events.Add(() => Message(body.gameObject, "OnCollisionEnter", new Collision { transform = hit.Key.transform, gameObject = hit.Key.gameObject, contacts = point }));
-                    events.Add(() => Message(hit.Key.gameObject, "OnCollisionEnter", new Collision { transform = body.transform, gameObject = body.gameObject, contacts = point }));
+                    events.Add(() => Message(body.gameObject, "OnCollisionEnter", new Collision { transform = hit.Key.transform, contacts = point }));
+                    events.Add(() => Message(hit.Key.gameObject, "OnCollisionEnter", new Collision { transform = body.transform, contacts = point }));
                 }
                 body.touching = new HashSet<Collider>(hits.Select(h => h.Key));
             }
@@ -286,7 +280,7 @@ namespace UnityEngine
         {
             float at;
             var hit = (Collider2D)Physics.Cast(origin, direction, distance, layerMask, true, out at);
-            return new RaycastHit2D { collider = hit, transform = hit?.transform, distance = at, point = (Vector2)((Vector3)origin + (Vector3)direction * at) };
+            return new RaycastHit2D { collider = hit, transform = hit?.transform };
         }
     }
 }

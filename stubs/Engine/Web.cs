@@ -39,7 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone => true;
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
         /// <summary>The image's size, read from a PNG or JPEG header.</summary>
