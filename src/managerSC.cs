@@ -11,7 +11,7 @@ public class managerSC : MonoBehaviour
     public Text MssgTxt;
     float MssgTmr;
 
-    // the run's seconds are counted while Sttime is set; the bots turn it off
+    // the run is on while Sttime is set; the bots and the game over turn it off
     public bool Sttime = true;
 
     public Sprite[] Heroes;
