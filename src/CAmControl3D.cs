@@ -30,6 +30,8 @@ public class CAmControl3D : MonoBehaviour {
 	public void Startv(Vector3 cmlimts, Vector3 cmlimtsN){
 		Fwd = 0;
 		Sidew = 0;
+		TmpFwd = 0;
+		TmpSide = 0;
 		if (cmlimts != Vector3.zero) {
 			limitP = cmlimts;
 			limitN = cmlimtsN;

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The main menu's manager: messages, coins and the store's prices.
+/// The main menu's manager: messages, coins and the store's prices; it opens the store when a level's
+/// store button sent the player back here (BuyStore3D.ShowStore).
 /// </summary>
 public class MazeMapManager : MonoBehaviour
 {
@@ -10,6 +11,16 @@ public class MazeMapManager : MonoBehaviour
     public Text CoinsTxt;
     // the store's four prices: three coin packs and no ads
     public Text[] Prices;
+    public GameObject StoreDialog;
+
+    void Start()
+    {
+        if (BuyStore3D.ShowStore)
+        {
+            BuyStore3D.ShowStore = false;
+            StoreDialog.SetActive(true);
+        }
+    }
 
     public void ShowMsg(string Mssg)
     {

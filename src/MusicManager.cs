@@ -98,8 +98,6 @@ public class MusicManager : MonoBehaviour
         { MusicName = "SciFi"; MaxSnd = 0.65f; }
 
 
-        audioClip = Resources.Load<AudioClip>("Music/" + MusicName);
-
         if(SceneManager.GetActiveScene().name == "Intro" || SceneManager.GetActiveScene().name == "IntroMultiPlayer" )
         {
             if (MyAudioSrc.clip.name != IntroClipName)
@@ -111,6 +109,8 @@ public class MusicManager : MonoBehaviour
                 SwitchMusic = false;
             }
         }
+
+        audioClip = Resources.Load<AudioClip>("Music/" + MusicName);
 
         // SwitchMusic starts false, so the first call after launch never fades; nothing fades
         // either on intro screens already playing the intro clip.

@@ -176,6 +176,11 @@ public class Level3DTests : GameTest
         Assert.True(!l.Cam.gameObject.activeSelf && l.M.MainBtns.activeSelf && l.Player.GetComponent<Rigidbody>().useGravity);
         Engine.Run(1.1f);
         Assert.Equal(l.Rig.initialCamPos, l.Cam.CamTrans.localPosition);
+        show.ShowCamCTRl();
+        start = l.Cam.CamTrans.position;
+        l.Cam.Left();
+        Engine.Run(0.5f);
+        Assert.Equal(start.x - 3, l.Cam.CamTrans.position.x);
     }
 
     [Fact]
@@ -355,6 +360,7 @@ public class Level3DTests : GameTest
                 copy = Add<AudioSource>("Music").gameObject.AddComponent<MusicManager>();
             }));
         }
+        Engine.AddScene("IntroMultiPlayer", () => { });
         var source = (System.Func<AudioSource>)(() => first.GetComponent<AudioSource>());
         PlayerPrefs.SetInt("TutInit", 1);
         SceneManager.LoadScene(0);
@@ -368,6 +374,9 @@ public class Level3DTests : GameTest
         Engine.Run(4);
         Assert.Equal(("SciFi", 0.65f), (source().clip.name, source().volume));
         PlayerPrefs.SetInt("TutInit", 0);
+        SceneManager.LoadScene("IntroMultiPlayer");
+        Engine.Run(4);
+        Assert.Equal("tavern", source().clip.name);
         SceneManager.LoadScene(1);
         Engine.Run(4);
         Assert.Equal("Tutorial", source().clip.name);

@@ -46,6 +46,8 @@ public class MenuTests : GameTest
         Engine.AddScene("Intro", () =>
         {
             menu = Menu();
+            menu.StoreDialog = Obj("StoreDialog");
+            menu.StoreDialog.SetActive(false);
             store = Add<Purchaser>("Store");
             store.manager = menu;
         });
@@ -80,8 +82,8 @@ public class MenuTests : GameTest
         Engine.Tap(open.gameObject);
         Assert.True(open.StoreDialog.activeSelf);
         Engine.Tap(back.gameObject);
-        Assert.True(BuyStore3D.ShowStore);
-        Assert.Equal("Intro", SceneManager.GetActiveScene().name);
+        Engine.Frame();
+        Assert.Equal(("Intro", true, false), (SceneManager.GetActiveScene().name, menu.StoreDialog.activeSelf, BuyStore3D.ShowStore));
     }
 
     [Fact]
