@@ -23,7 +23,7 @@ public static class Program
         string line;
         while (!Over(s) && (line = Console.ReadLine()) != null)
         {
-            int dir = "udrl".IndexOf(line.Trim());
+            int dir = Array.IndexOf(new[] { "u", "d", "r", "l" }, line.Trim());
             if (dir < 0)
             {
                 continue;

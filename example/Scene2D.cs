@@ -113,8 +113,9 @@ public class Scene2D
         mazeP.transform.position = new Vector3(0, 0, -9 * Scale);
         mazeP.transform.localEulerAngles = new Vector3(-90, 0, 0);
         mazeP.transform.localScale = Vector3.one * Scale;
-        Entrance = Entry(mazeP.transform, 0, true).transform;
-        Waiting = Entry(mazeP.transform, -3.5f, false).transform;
+        Entrance = Entry(mazeP.transform, 0).transform;
+        Waiting = Entry(mazeP.transform, -3.5f).transform;
+        Entry(mazeP.transform, 3.5f);
 
         Maze = Obj("MazeGen").AddComponent<MazeGen>();
         Maze.CellPref = CellPref;
@@ -191,17 +192,18 @@ public class Scene2D
     }
 
     /// <summary>
-    /// An entrance cell in row -1, below the start (x 0) or left of that (x -3.5); the two are
-    /// joined, and the one below the start opens up into it.
+    /// An entrance cell in row -1, below the start (x 0) or on either side of it (x -3.5, 3.5): the one
+    /// below the start is a junction, open to both sides and up into the start.
     /// </summary>
-    GameObject Entry(Transform mazeP, float x, bool belowStart)
+    GameObject Entry(Transform mazeP, float x)
     {
         var cell = UnityEngine.Object.Instantiate(CellPref, mazeP);
         cell.transform.localPosition = new Vector3(-1.87f + x, -9, -3.5f);
         var sc = cell.GetComponent<CellSC>();
         sc.Entrance = true;
-        (belowStart ? sc.Le : sc.Ri).SetActive(false);
-        sc.Up.SetActive(!belowStart);
+        sc.Le.SetActive(x < 0);
+        sc.Ri.SetActive(x > 0);
+        sc.Up.SetActive(x != 0);
         return cell;
     }
 }

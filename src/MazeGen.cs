@@ -93,6 +93,7 @@ public class MazeGen : MonoBehaviour
         int[] From = Paths();
         SolutionIndx = PathTo(From, ExitInt);
         List<int> KeyPaths = new List<int>();
+        List<int> Beyond = new List<int>();
         for (int i = 0; i < AllCellsLi.Count; i++)
         {
             int Open = 0;
@@ -104,12 +105,16 @@ public class MazeGen : MonoBehaviour
             {
                 List<int> Path = PathTo(From, i);
                 AllPaths.Add(Path);
-                // the key is never beyond the exit, so its path leaves the solution before the end
-                if (!Path.Contains(ExitInt))
+                // the key lies off the way to the exit where a dead end does, else beyond the exit
+                if (i != ExitInt)
                 {
-                    KeyPaths.Add(AllPaths.Count - 1);
+                    (Path.Contains(ExitInt) ? Beyond : KeyPaths).Add(AllPaths.Count - 1);
                 }
             }
+        }
+        if (KeyPaths.Count == 0)
+        {
+            KeyPaths = Beyond;
         }
         KeypathIdx = KeyPaths[Random.Range(0, KeyPaths.Count)];
         List<int> KeyPath = AllPaths[KeypathIdx];

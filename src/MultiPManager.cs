@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,20 +40,27 @@ public class MultiPManager : MonoBehaviour
     int Ready;
 
     /// <summary>
-    /// The maze and each network twin report here. Against the bot the maze alone starts the match;
-    /// online the master client sends the start once all three are ready.
+    /// The maze and each network twin report here. Against the bot the maze alone starts the match, on
+    /// the next frame; online the master client sends the start once all three are ready.
     /// </summary>
     public void StartGame()
     {
         Ready++;
         if (Bot)
         {
-            StartGameRecieved();
+            // the bot reads its level in its own Start, so the race starts once every Start has run
+            StartCoroutine(StartNextFrame());
         }
         else if (Ready == 3 && PhotonNetwork.isMasterClient)
         {
             MyPhotonplayerSC.SendStartMatch();
         }
+    }
+
+    IEnumerator StartNextFrame()
+    {
+        yield return null;
+        StartGameRecieved();
     }
 
     public void StartGameRecieved()

@@ -126,6 +126,14 @@ public class Maze2DTests : GameTest
         Assert.True(exit >= 150 && cells[exit].Exit && !cells[exit].Up.activeSelf && m.SolutionIndx[0] == 5);
         var key = m.AllPaths[m.KeypathIdx];
         Assert.True(cells[key.Last()].Key && m.KeyB && Open(cells[key.Last()]).Count == 1 && !key.Contains(exit));
+
+        // where every dead end lies beyond the exit, the key lies beyond it too
+        Fresh();
+        UnityEngine.Random.InitState(46);
+        var s = Scene2D.Load();
+        key = s.Maze.AllPaths[s.Maze.KeypathIdx];
+        exit = s.Maze.SolutionIndx.Last();
+        Assert.True(s.Maze.KeyB && key.Contains(exit) && key.Last() != exit && s.Player.transform.position == s.Entrance.position);
     }
 
     [Fact]
@@ -187,7 +195,8 @@ public class Maze2DTests : GameTest
     public void Hazard_StandsPastRowZeroFacingItsFirstWall_ReArms_AndSendsThePlayerBack()
     {
         FireSC fire = null;
-        var s = Scene2D.Load(more: t =>
+        Scene2D s = null;
+        Assert.DoesNotContain("Error", MenuTests.Logged(() => s = Scene2D.Load(more: t =>
         {
             var hazard = Obj("Fire", null, "Obst");
             hazard.SetActive(false);
@@ -198,7 +207,7 @@ public class Maze2DTests : GameTest
             fire = hazard.AddComponent<FireSC>();
             fire.MazeGenSc = t.Maze;
             t.Maze.Fires.Add(hazard);
-        });
+        })));
         var cell = s.Maze.AllCellsLi.First(c => c.GetComponent<CellSC>().CenterTr.position == fire.transform.position);
         Assert.True(s.Maze.AllCellsLi.IndexOf(cell) >= s.Maze.Clmns);
         var faces = new Dictionary<string, float> { { "U", 180 }, { "D", 0 }, { "L", 270 }, { "R", 90 } };

@@ -26,7 +26,7 @@ public class MenuTests : GameTest
         return menu;
     }
 
-    static string Logged(Action act)
+    internal static string Logged(Action act)
     {
         var log = new StringWriter();
         var was = Console.Error;

@@ -45,10 +45,14 @@ public class RaceTests : GameTest
     public void BotRace_TheBotWaits_TakesItsKey_ThenReachesTheExitAndTheGameIsLost()
     {
         var s = Scene2D.Load(bot: true);
+        Engine.Frame();
         Assert.False(s.Multi.WaitPanel.activeSelf || s.Manager.Sttime);
         Vector3 start = s.Bot.transform.position;
         Engine.Run(0.9f);
         Assert.Equal(start, s.Bot.transform.position);
+        // the first step right stops below the start, where the second goes up
+        Until(() => Field<bool>(s.Bot, "InMz"));
+        Assert.Equal((Vector2)s.Entrance.position, Field<Vector2>(s.Bot, "InitPos"));
         var bar = new List<float>();
         Until(() => { bar.Add(s.Multi.KeyBar.value); return s.Manager.MssgTxt.text == "Opponent collected key"; });
         var key = s.Maze.AllPaths[s.Maze.KeypathIdx];
@@ -61,12 +65,23 @@ public class RaceTests : GameTest
         Assert.Equal(1f, s.Multi.KeyBar.value);
         Assert.Equal(1f, s.Multi.ExitBar.value);
         Assert.False(s.Manager.GameOverP.activeSelf);
+
+        // from difficulty 3 the bot reads its level before the race starts and takes longer detours
+        Fresh();
+        PlayerPrefs.SetInt("FRun", 1);
+        PlayerPrefs.SetInt("Diffc", 3);
+        PlayerPrefs.SetInt("Rw", 26);
+        PlayerPrefs.SetInt("Cl", 16);
+        s = Scene2D.Load(bot: true);
+        Engine.Frame();
+        Assert.True(Field<bool>(s.Bot, "LongDivert"));
     }
 
     [Fact]
     public void BotPath_RunsToTheKey_BackToWhereItLeftTheSolution_ThenOnToTheExit()
     {
         var s = Scene2D.Load(bot: true);
+        Engine.Frame();
         var key = s.Maze.AllPaths[s.Maze.KeypathIdx];
         var sol = s.Maze.SolutionIndx;
         int cross = key.Zip(sol, (a, b) => a == b).TakeWhile(x => x).Count() - 1;
@@ -215,6 +230,7 @@ public class RaceTests : GameTest
         Assert.Equal((s.Entrance.position, s.Entrance.position), (rec.StartPos.position, s.Player.transform.position));
         Assert.Equal(rec.AllCells[0].position.x + rec.AllCells.Last().position.x, 2 * s.Manager.Cam.transform.position.x, 3);
         Assert.Equal(solution, s.Maze.SolutionIndx);
+        Engine.Frame();
         Assert.Equal((2, false), (s.Multi.SecondPlFM, s.Multi.WaitPanel.activeSelf));
         Assert.Equal(rebuilt[key].CenterTr.position, s.Multi.KeySolV.Last());
     }

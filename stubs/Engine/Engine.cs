@@ -58,12 +58,13 @@ namespace UnityEngine
                     Send(b, "Start");
                 }
             }
-            foreach (var b in Live())
+            // an object switched on during a Start gets its own Start on the next frame, before its updates
+            foreach (var b in Live().Where(x => x.started))
             {
                 Send(b, "FixedUpdate");
             }
             Physics.Step();
-            foreach (var b in Live())
+            foreach (var b in Live().Where(x => x.started))
             {
                 Send(b, "Update");
             }
