@@ -49,7 +49,8 @@ public class Manager3D : MonoBehaviour
     }
 
     /// <summary>
-    /// The entrance starts the maze mode; at the exit door it ends once the key is taken.
+    /// The entrance starts the maze mode; at the exit door it ends once the key is taken. In a match
+    /// the scene's 2D manager ends the match there, as at a 2D exit.
     /// </summary>
     public void EnterExit(bool Enter)
     {
@@ -64,6 +65,23 @@ public class Manager3D : MonoBehaviour
         else
         {
             StTime = false;
+            GameObject Mang = GameObject.FindWithTag("Manager");
+            if (Mang)
+            {
+                Mang.GetComponent<managerSC>().GameOver(Player);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The key is taken; in a match the opponent is told, as the 2D player tells it.
+    /// </summary>
+    public void KeyCollected()
+    {
+        KeyCollectedB = true;
+        if (MultiSC)
+        {
+            MultiSC.SendKeyCollected();
         }
     }
 

@@ -41,7 +41,8 @@ public class MultiPManager : MonoBehaviour
 
     /// <summary>
     /// The maze and each network twin report here. Against the bot the maze alone starts the match, on
-    /// the next frame; online the master client sends the start once all three are ready.
+    /// the next frame; online the other device sends the start, with its face model for the master,
+    /// once all three are ready.
     /// </summary>
     public void StartGame()
     {
@@ -51,7 +52,7 @@ public class MultiPManager : MonoBehaviour
             // the bot reads its level in its own Start, so the race starts once every Start has run
             StartCoroutine(StartNextFrame());
         }
-        else if (Ready == 3 && PhotonNetwork.isMasterClient)
+        else if (Ready == 3 && !PhotonNetwork.isMasterClient)
         {
             MyPhotonplayerSC.SendStartMatch();
         }

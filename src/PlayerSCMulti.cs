@@ -174,7 +174,7 @@ public class PlayerSCMulti : PunBehaviour {
     void StartMatchR(int FMp) {
 
         if (!photonView.isMine) {
-            if (PhotonNetwork.isMasterClient) {
+            if (PhotonNetwork.isMasterClient && Mz3D) {
                 MultiManager.SecondPlFM = FMp;
                 CHangeFm();
             }

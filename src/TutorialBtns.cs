@@ -55,7 +55,7 @@ public class TutorialBtns : MonoBehaviour {
 				JumpTut.SetActive(true);
 				JumpS = true;
 			} else if(Key){
-				manager.KeyCollectedB = true;
+				manager.KeyCollected();
 				manager.KeyFx.Play();
 				ParentObj.SetActive(false);
 			}else if(NxtLvl){

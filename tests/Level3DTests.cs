@@ -390,25 +390,44 @@ public class Level3DTests : GameTest
     public void Online3D_OwnRunIsSentFromTheManager_AndTheRivalsRunIsReplayed()
     {
         MultiPManager multi = null;
+        PhotonNetwork.isMasterClient = true;
         var l = Level(t =>
         {
+            var key = Box("Key", new Vector3(10, 0, 0), Vector3.one, true).AddComponent<TutorialBtns>();
+            key.Key = true;
+            key.manager = t.M;
+            key.ParentObj = key.gameObject;
+            Box("Door", new Vector3(10, 0, 3), new Vector3(4, 3, 0.5f), false, "Ex");
             multi = Add<MultiPManager>("Multi");
             multi.tag = "MultiPManager";
             multi.StartPosA = multi.StartPosB = Obj("Start").transform;
             multi.MaleP = Obj("RivalMale");
             multi.MaleP.AddComponent<Animator>();
             multi.MaleP.SetActive(false);
+            multi.FemaleP = Obj("RivalFemale");
+            multi.FemaleP.AddComponent<Animator>();
+            multi.FemaleP.SetActive(false);
+            multi.WaitPanel = Obj("Wait");
+            multi.InvisDialogP = Obj("Invisible");
+            multi.MazeGenSC = Add<MazeGen>("Maze");
+            multi.MazeGenSC.enabled = false;
+            multi.MazeGenSC.AllPaths.Add(new System.Collections.Generic.List<int>());
             multi.KeyBar = Add<Slider>("KeyBar");
             multi.BarFace = Add<Image>("Face");
             var manager = Add<managerSC>("Manager");
             manager.tag = "Manager";
             manager.Heroes = Enumerable.Range(0, 5).Select(i => new Sprite { name = "hero_" + i }).ToArray();
+            manager.GameOverP = Obj("GameOver");
+            manager.multiManager = multi;
         });
         RaceTests.View<PlayerSCMulti>(1, true);
         RaceTests.View<PlayerSCMulti>(2, false);
         Peer mineThere = RaceTests.View<Peer>(1, false), rivalThere = RaceTests.View<Peer>(2, true);
         Engine.Frame();
-        Assert.True(l.Ctrl.MutiP);
+        // the master waits for the other device's start, which carries its face model
+        Assert.True(l.Ctrl.MutiP && multi.WaitPanel.activeSelf);
+        rivalThere.GetComponent<PhotonView>().RPC("StartMatchR", PhotonTargets.AllViaServer, 2);
+        Assert.Equal((2, true, false), (multi.SecondPlFM, multi.FemaleP.activeSelf, multi.WaitPanel.activeSelf));
         l.Ctrl.MouseDown();
         Engine.Run(1.1f);
         l.Ctrl.OnMouseUp();
@@ -419,9 +438,16 @@ public class Level3DTests : GameTest
         view.RPC("SendInitSetup", PhotonTargets.Others, 3);
         Assert.Equal("hero_2", multi.BarFace.sprite.name);
         view.RPC("MoveTr", PhotonTargets.Others, new Vector3(1, 0, 2), 1, 0.5f);
-        Assert.Contains("Run", multi.MaleP.GetComponent<Animator>().triggers);
+        Assert.Contains("Run", multi.FemaleP.GetComponent<Animator>().triggers);
         Engine.Run(1.1f);
-        Assert.Equal(new Vector3(1, 0.68f, 2), multi.MaleP.transform.position);
+        Assert.Equal(new Vector3(1, 0.68f, 2), multi.FemaleP.transform.position);
         Assert.Equal(0.5f, multi.KeyBar.value);
+
+        // the own key and escape reach the other device: its bars switch and it gets the lost panel
+        l.Player.position = new Vector3(10, 0, 0);
+        Engine.Frame();
+        l.Ctrl.MouseDown();
+        Until(() => l.Player.position.z > 4, 3);
+        Assert.Equal(new[] { "KeyCollectedrpc", "SendGoverRpc" }, mineThere.Got);
     }
 }

@@ -14,6 +14,7 @@ public class Peer : MonoBehaviour
     [PunRPC] void SendInitReq() { Got.Add("SendInitReq"); }
     [PunRPC] void StartMatchR(int face) { Got.Add("StartMatchR"); }
     [PunRPC] void SendGoverRpc() { Got.Add("SendGoverRpc"); }
+    [PunRPC] void KeyCollectedrpc() { Got.Add("KeyCollectedrpc"); }
     [PunRPC] void MoveTr(Vector3 to, int stage, float progress) { Moves.Add(to); }
 }
 
@@ -111,10 +112,11 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void BotPlayer_RacesThroughAMazeLaidInXAndZ()
+    public void BotPlayer_RacesThroughAMazeLaidInXAndZ_AndStopsWhenThe3DPlayerEscapesFirst()
     {
         BotPlayer bot = null;
-        var s = Scene2D.Load(more: t =>
+        Manager3D level = null;
+        System.Func<Scene2D> race = () => Scene2D.Load(more: t =>
         {
             t.Maze.MazePG.localEulerAngles = Vector3.zero;
             t.Maze.MazePG.position = new Vector3(0, 9 * Scene2D.Scale, 0);
@@ -129,7 +131,10 @@ public class RaceTests : GameTest
             bot.PlayerIcon = Scene2D.Ui<Image>("PlayerIcon");
             bot.BotKeyIcon = Scene2D.Ui<Image>("BotKey");
             t.Multi.Bot = t.Maze.Bot = bot.gameObject;
+            level = Add<Manager3D>("Manager3D");
+            level.gameObject.SetActive(false);
         });
+        var s = race();
         var start = s.Maze.AllCellsLi[s.Maze.Clmns / 2].position;
         Assert.Equal(0, start.y, 3);
         Assert.Equal(start + Vector3.forward, s.Maze.AllCellsLi[s.Maze.Clmns + s.Maze.Clmns / 2].position);
@@ -137,6 +142,16 @@ public class RaceTests : GameTest
         Assert.Equal(s.Maze.AllPaths[s.Maze.KeypathIdx].Last(), At(s, bot.transform));
         Until(() => s.Multi.LostPanel.activeSelf);
         Assert.Equal(s.Maze.SolutionIndx.Last(), At(s, bot.transform));
+
+        Fresh();
+        s = race();
+        Until(() => Field<bool>(bot, "InMz"));
+        level.KeyCollectedB = true;
+        level.EnterExit(false);
+        Vector3 stopped = bot.transform.position;
+        Engine.Run(10);
+        Assert.Equal(stopped, bot.transform.position);
+        Assert.True(s.Manager.GameOverP.activeSelf && !s.Multi.LostPanel.activeSelf);
     }
 
     [Fact]
@@ -153,9 +168,11 @@ public class RaceTests : GameTest
         var rival = View<PlayerSCMulti>(2, false);
         Peer mineThere = View<Peer>(1, false), rivalThere = View<Peer>(2, true);
         Engine.Frame();
+        // the master waits for the other device's start
+        Assert.True(s.Multi.WaitPanel.activeSelf);
+        rivalThere.GetComponent<PhotonView>().RPC("StartMatchR", PhotonTargets.AllViaServer, 0);
         Assert.False(s.Multi.WaitPanel.activeSelf);
-        Assert.Equal(new[] { "SendInitReq" }, rivalThere.Got);
-        Assert.Contains("StartMatchR", mineThere.Got);
+        Assert.Equal(new[] { "SendInitReq", "StartMatchR" }, rivalThere.Got);
         Assert.Equal(s.Multi.StartPosB.position, rival.transform.position);
 
         rivalThere.GetComponent<PhotonView>().RPC("SendInitSetup", PhotonTargets.Others, 7);
