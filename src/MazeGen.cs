@@ -82,18 +82,8 @@ public class MazeGen : MonoBehaviour
             Stack.Add(Next);
         }
 
-        int ExitInt = (Rows - 1) * Clmns + Random.Range(0, Clmns);
         Wall(Strt, 1).SetActive(false);
-        Wall(ExitInt, 0).SetActive(false);
-        CellSC ExitC = AllCellsLi[ExitInt].GetComponent<CellSC>();
-        ExitC.Exit = true;
-        Vector3 LockP = ExitC.Up.transform.position;
-        Lock.position = new Vector3(LockP.x - 0.01f, LockP.y + 0.41f, LockP.z);
-
         int[] From = Paths();
-        SolutionIndx = PathTo(From, ExitInt);
-        List<int> KeyPaths = new List<int>();
-        List<int> Beyond = new List<int>();
         for (int i = 0; i < AllCellsLi.Count; i++)
         {
             int Open = 0;
@@ -103,19 +93,34 @@ public class MazeGen : MonoBehaviour
             }
             if (Open == 1 && i != Strt)
             {
-                List<int> Path = PathTo(From, i);
-                AllPaths.Add(Path);
-                // the key lies off the way to the exit where a dead end does, else beyond the exit
-                if (i != ExitInt)
-                {
-                    (Path.Contains(ExitInt) ? Beyond : KeyPaths).Add(AllPaths.Count - 1);
-                }
+                AllPaths.Add(PathTo(From, i));
             }
         }
-        if (KeyPaths.Count == 0)
+
+        // the key lies at a dead end off the way to the exit; where none lies off it, the exit moves
+        // along the top row until one does
+        int ExitInt = (Rows - 1) * Clmns + Random.Range(0, Clmns);
+        List<int> KeyPaths = new List<int>();
+        while (KeyPaths.Count == 0)
         {
-            KeyPaths = Beyond;
+            for (int i = 0; i < AllPaths.Count; i++)
+            {
+                if (!AllPaths[i].Contains(ExitInt))
+                {
+                    KeyPaths.Add(i);
+                }
+            }
+            if (KeyPaths.Count == 0)
+            {
+                ExitInt = (Rows - 1) * Clmns + (ExitInt + 1) % Clmns;
+            }
         }
+        Wall(ExitInt, 0).SetActive(false);
+        CellSC ExitC = AllCellsLi[ExitInt].GetComponent<CellSC>();
+        ExitC.Exit = true;
+        Vector3 LockP = ExitC.Up.transform.position;
+        Lock.position = new Vector3(LockP.x - 0.01f, LockP.y + 0.41f, LockP.z);
+        SolutionIndx = PathTo(From, ExitInt);
         KeypathIdx = KeyPaths[Random.Range(0, KeyPaths.Count)];
         List<int> KeyPath = AllPaths[KeypathIdx];
         CellSC KeyC = AllCellsLi[KeyPath[KeyPath.Count - 1]].GetComponent<CellSC>();

@@ -203,7 +203,7 @@ public class PlayerSCMulti : PunBehaviour {
         if (photonView.isMine) {
 
             if (Mz3D) {
-                photonView.RPC("SendInitSetup", PhotonTargets.Others, PlayerPrefs.GetInt("CharS"));
+                photonView.RPC("SendInitSetup", PhotonTargets.Others, PlayerPrefs.GetInt("CharS", 1));
             } else {
                 photonView.RPC("SendInitSetup", PhotonTargets.Others, PlayerPrefs.GetInt("Char"));
             }

@@ -404,9 +404,6 @@ public class Level3DTests : GameTest
             multi.MaleP = Obj("RivalMale");
             multi.MaleP.AddComponent<Animator>();
             multi.MaleP.SetActive(false);
-            multi.FemaleP = Obj("RivalFemale");
-            multi.FemaleP.AddComponent<Animator>();
-            multi.FemaleP.SetActive(false);
             multi.WaitPanel = Obj("Wait");
             multi.InvisDialogP = Obj("Invisible");
             multi.MazeGenSC = Add<MazeGen>("Maze");
@@ -426,21 +423,23 @@ public class Level3DTests : GameTest
         Engine.Frame();
         // the master waits for the other device's start, which carries its face model
         Assert.True(l.Ctrl.MutiP && multi.WaitPanel.activeSelf);
-        rivalThere.GetComponent<PhotonView>().RPC("StartMatchR", PhotonTargets.AllViaServer, 2);
-        Assert.Equal((2, true, false), (multi.SecondPlFM, multi.FemaleP.activeSelf, multi.WaitPanel.activeSelf));
+        // with no figure chosen the other device sends 0 and answers the face request as this one does
+        var view = rivalThere.GetComponent<PhotonView>();
+        view.RPC("StartMatchR", PhotonTargets.AllViaServer, PlayerPrefs.GetInt("CharS"));
+        Assert.Equal((0, true, false), (multi.SecondPlFM, multi.MaleP.activeSelf, multi.WaitPanel.activeSelf));
         l.Ctrl.MouseDown();
         Engine.Run(1.1f);
         l.Ctrl.OnMouseUp();
         Assert.Equal(2, mineThere.Moves.Count);
         Assert.Equal(l.Player.position.z, mineThere.Moves.Last().z);
 
-        var view = rivalThere.GetComponent<PhotonView>();
-        view.RPC("SendInitSetup", PhotonTargets.Others, 3);
-        Assert.Equal("hero_2", multi.BarFace.sprite.name);
+        mineThere.GetComponent<PhotonView>().RPC("SendInitReq", PhotonTargets.Others);
+        view.RPC("SendInitSetup", PhotonTargets.Others, mineThere.Faces.Single());
+        Assert.Equal("hero_0", multi.BarFace.sprite.name);
         view.RPC("MoveTr", PhotonTargets.Others, new Vector3(1, 0, 2), 1, 0.5f);
-        Assert.Contains("Run", multi.FemaleP.GetComponent<Animator>().triggers);
+        Assert.Contains("Run", multi.MaleP.GetComponent<Animator>().triggers);
         Engine.Run(1.1f);
-        Assert.Equal(new Vector3(1, 0.68f, 2), multi.FemaleP.transform.position);
+        Assert.Equal(new Vector3(1, 0.68f, 2), multi.MaleP.transform.position);
         Assert.Equal(0.5f, multi.KeyBar.value);
 
         // the own key and escape reach the other device: its bars switch and it gets the lost panel

@@ -127,13 +127,17 @@ public class Maze2DTests : GameTest
         var key = m.AllPaths[m.KeypathIdx];
         Assert.True(cells[key.Last()].Key && m.KeyB && Open(cells[key.Last()]).Count == 1 && !key.Contains(exit));
 
-        // where every dead end lies beyond the exit, the key lies beyond it too
+        // where no dead end lies off the way to the drawn exit, the exit moves on and the bot races through
         Fresh();
         UnityEngine.Random.InitState(46);
-        var s = Scene2D.Load();
+        Scene2D s = null;
+        Assert.DoesNotContain("Error", MenuTests.Logged(() => { s = Scene2D.Load(bot: true); Engine.Frame(); }));
         key = s.Maze.AllPaths[s.Maze.KeypathIdx];
         exit = s.Maze.SolutionIndx.Last();
-        Assert.True(s.Maze.KeyB && key.Contains(exit) && key.Last() != exit && s.Player.transform.position == s.Entrance.position);
+        Assert.True(s.Maze.KeyB && !key.Contains(exit));
+        Until(() => At(s, s.Bot.transform) == key.Last());
+        Until(() => s.Multi.LostPanel.activeSelf);
+        Assert.Equal(exit, At(s, s.Bot.transform));
     }
 
     [Fact]

@@ -11,8 +11,10 @@ public class Peer : MonoBehaviour
 {
     public List<string> Got = new List<string>();
     public List<Vector3> Moves = new List<Vector3>();
+    public List<int> Faces = new List<int>();
     [PunRPC] void SendInitReq() { Got.Add("SendInitReq"); }
-    [PunRPC] void StartMatchR(int face) { Got.Add("StartMatchR"); }
+    [PunRPC] void StartMatchR(int face) { Got.Add("StartMatchR"); Faces.Add(face); }
+    [PunRPC] void SendInitSetup(int face) { Faces.Add(face); }
     [PunRPC] void SendGoverRpc() { Got.Add("SendGoverRpc"); }
     [PunRPC] void KeyCollectedrpc() { Got.Add("KeyCollectedrpc"); }
     [PunRPC] void MoveTr(Vector3 to, int stage, float progress) { Moves.Add(to); }
@@ -157,17 +159,34 @@ public class RaceTests : GameTest
     [Fact]
     public void Online_StartFaceMovesKeyAndGameOverPassBetweenTheDevices()
     {
-        PhotonNetwork.isMasterClient = true;
-        var s = Scene2D.Load(more: t =>
+        Scene2D s = null;
+        PlayerSCMulti rival = null;
+        Peer mineThere = null, rivalThere = null;
+        void Match(bool master)
         {
-            t.AddMulti();
-            Obj("No3D", null, "Manager3D");
-        });
-        // this device's twins, and the other device's copies of the two views
-        View<PlayerSCMulti>(1, true);
-        var rival = View<PlayerSCMulti>(2, false);
-        Peer mineThere = View<Peer>(1, false), rivalThere = View<Peer>(2, true);
-        Engine.Frame();
+            PhotonNetwork.isMasterClient = master;
+            s = Scene2D.Load(more: t =>
+            {
+                t.AddMulti();
+                Obj("No3D", null, "Manager3D");
+            });
+            // this device's twins, and the other device's copies of the two views
+            View<PlayerSCMulti>(1, true);
+            rival = View<PlayerSCMulti>(2, false);
+            mineThere = View<Peer>(1, false);
+            rivalThere = View<Peer>(2, true);
+            Engine.Frame();
+        }
+        // the device that is not the master sends the start once, with its face, and its race starts
+        PlayerPrefs.SetInt("CharS", 2);
+        Match(false);
+        Assert.Equal(new[] { "StartMatchR" }, mineThere.Got);
+        Assert.Equal(new[] { 2 }, mineThere.Faces);
+        Assert.False(s.Multi.WaitPanel.activeSelf);
+        Assert.NotEmpty(s.Multi.KeySolV);
+
+        Fresh();
+        Match(true);
         // the master waits for the other device's start
         Assert.True(s.Multi.WaitPanel.activeSelf);
         rivalThere.GetComponent<PhotonView>().RPC("StartMatchR", PhotonTargets.AllViaServer, 0);
