@@ -99,20 +99,18 @@ public class MazeGen : MonoBehaviour
 
         // the key lies at a dead end off the way to the exit; where none lies off it, the exit moves
         // along the top row until one does
-        int ExitInt = (Rows - 1) * Clmns + Random.Range(0, Clmns);
+        int Drawn = Random.Range(0, Clmns);
+        int ExitInt = 0;
         List<int> KeyPaths = new List<int>();
-        while (KeyPaths.Count == 0)
+        for (int Moved = 0; KeyPaths.Count == 0; Moved++)
         {
+            ExitInt = (Rows - 1) * Clmns + (Drawn + Moved) % Clmns;
             for (int i = 0; i < AllPaths.Count; i++)
             {
                 if (!AllPaths[i].Contains(ExitInt))
                 {
                     KeyPaths.Add(i);
                 }
-            }
-            if (KeyPaths.Count == 0)
-            {
-                ExitInt = (Rows - 1) * Clmns + (ExitInt + 1) % Clmns;
             }
         }
         Wall(ExitInt, 0).SetActive(false);
