@@ -126,8 +126,8 @@ public class Bot2d : MonoBehaviour
         transform.position = OrigPos;
     }
     /// <summary>
-    /// Lock1 is true during a step, so new moves are ignored. A blocked divert is cancelled and the
-    /// next pause is scheduled.
+    /// Lock1 is true during a step, so new moves are ignored. A blocked divert is cancelled, with
+    /// nothing left to retrace, and the next pause is scheduled.
     /// </summary>
     void MoveP(int Dir)
     {
@@ -143,7 +143,7 @@ public class Bot2d : MonoBehaviour
         {
             if (DivrtB == true)
             {
-                DivrtB = false; Lock2 = true;
+                DivrtB = false; Reverting = false; Lock2 = true;
             }
         }     
     }
@@ -413,7 +413,8 @@ public class Bot2d : MonoBehaviour
                     BotKeyIcon.color = Color.green;
                     multiManager.PlayEnemKeySFX();
                     manager.ShowMssg("Opponent collected key", 2);
-                    KeyColl = true;Lock1 = false; Lock2 = true;
+                    // A detour that ends on the key leaves nothing to retrace.
+                    KeyColl = true;DivrtB = false;Reverting = false;Lock1 = false; Lock2 = true;
                 }
                 else
                 {

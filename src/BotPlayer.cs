@@ -174,8 +174,8 @@ public class BotPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Ignored while a move is in progress. A blocked detour ends the detour and starts a new
-    /// pause, so the bot cannot stall.
+    /// Ignored while a move is in progress. A blocked detour ends the detour, with nothing left to
+    /// retrace, and starts a new pause, so the bot cannot stall.
     /// </summary>
     void MoveP(int Dir)
     {
@@ -195,6 +195,7 @@ public class BotPlayer : MonoBehaviour
             if (DivrtB)
             {
                 DivrtB = false;
+                Reverting = false;
                 Lock2 = true;
             }
         }
@@ -623,6 +624,9 @@ public class BotPlayer : MonoBehaviour
                     multiManager.PlayEnemKeySFX();
                     manager.ShowMssg("Opponent collected key",2);
                     KeyColl = true;
+                    // A detour that ends on the key leaves nothing to retrace.
+                    DivrtB = false;
+                    Reverting = false;
                     Lock1 = false;
                     Lock2 = true;
                 }

@@ -78,6 +78,16 @@ public class RaceTests : GameTest
         s = Scene2D.Load(bot: true);
         Engine.Frame();
         Assert.True(Field<bool>(s.Bot, "LongDivert"));
+
+        // a detour that a wall blocks leaves nothing to retrace, so the bot is not left reverting for good
+        Fresh();
+        UnityEngine.Random.InitState(11);
+        s = Scene2D.Load(bot: true);
+        Until(() =>
+        {
+            Assert.False(Field<bool>(s.Bot, "Lock2") && Field<bool>(s.Bot, "Reverting") && Field<List<Vector3>>(s.Bot, "DivertLst").Count == 0);
+            return s.Multi.LostPanel.activeSelf;
+        });
     }
 
     [Fact]
