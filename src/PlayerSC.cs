@@ -429,6 +429,7 @@ public class PlayerSC : MonoBehaviour {
                     if (MyKeyIcon) {
                         MyKeyIcon.color = Color.green;
                     }
+                    Lock1 = false;
                 } else if (!KeepMoving()) {
                     Lock1 = false;
                 }

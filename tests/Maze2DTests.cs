@@ -152,6 +152,17 @@ public class Maze2DTests : GameTest
         Assert.Equal("Exit unlocked", s.Manager.MssgTxt.text);
         Assert.False(s.Manager.KeyObj.activeSelf || s.Manager.LockObj.activeSelf || s.Maze.KeyB);
         Assert.Equal(Color.green, s.Player.MyKeyIcon.color);
+        // the slide ends on the key, so a swipe there is taken at once
+        var key = s.Maze.AllPaths[s.Maze.KeypathIdx].Last();
+        int back = s.Player.TrMovesL.Last() ^ 1;
+        s.Player.MoveP(back);
+        Settle(s);
+        s.Maze.AllCellsLi[key].GetComponent<CellSC>().Key = true;
+        s.Player.MoveP(back ^ 1);
+        Until(() => !s.Maze.AllCellsLi[key].GetComponent<CellSC>().Key, 5);
+        s.Player.MoveP(back);
+        Engine.Run(0.5f);
+        Assert.NotEqual(key, At(s));
         Walk(s, s.Maze.SolutionIndx);
         Assert.True(s.Manager.GameOverP.activeSelf);
         Assert.False(s.Manager.Sttime);
