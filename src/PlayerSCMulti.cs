@@ -55,7 +55,10 @@ public class PlayerSCMulti : PunBehaviour {
     void OnEnable() {
         MultiManager = GameObject.FindGameObjectWithTag("MultiPManager").GetComponent<MultiPManager>();
         Manager = GameObject.FindGameObjectWithTag("Manager").GetComponent<managerSC>();
-        manager3D = GameObject.FindGameObjectWithTag("Manager3D").GetComponent<Manager3D>();
+        GameObject ObjM3D = GameObject.FindGameObjectWithTag("Manager3D");
+        if (ObjM3D) {
+            manager3D = ObjM3D.GetComponent<Manager3D>();
+        }
         myPlayerSc = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerSC>();
 
         if (photonView.isMine) {
@@ -253,7 +256,7 @@ public class PlayerSCMulti : PunBehaviour {
         if (Mz3D) {
             photonView.RPC("MoveTr", PhotonTargets.Others, new Vector3(toTr.position.x, toAng, toTr.position.z), Stpd, GetPercntTOsol3D());
         } else {
-            photonView.RPC("MoveTr", PhotonTargets.Others, toTr.position, 0, 0);
+            photonView.RPC("MoveTr", PhotonTargets.Others, toTr.position, 0, 0f);
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Photon networking library (PUN): the game server is not rebuilt. This is an
 // in-process room: an RPC to Others runs the named [PunRPC] method on every other copy of the same view
-// (same viewID) in this process; AllViaServer runs it on the sender's copy too.
+// (same viewID) in this process; AllViaServer runs it on the sender's copy too. As in the library, a
+// method runs only when its parameter types are those of the values sent.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -40,7 +41,7 @@ public class PhotonView : MonoBehaviour
             foreach (var script in view.gameObject.GetComponentsInChildren<MonoBehaviour>().Where(s => s.gameObject == view.gameObject))
             {
                 var method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (method != null && method.IsDefined(typeof(PunRPC)))
+                if (method != null && method.IsDefined(typeof(PunRPC)) && method.GetParameters().Select(p => p.ParameterType).SequenceEqual(parameters.Select(a => a.GetType())))
                 {
                     Engine.Send(script, methodName, parameters);
                 }

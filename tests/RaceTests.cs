@@ -175,11 +175,7 @@ public class RaceTests : GameTest
         void Match(bool master)
         {
             PhotonNetwork.isMasterClient = master;
-            s = Scene2D.Load(more: t =>
-            {
-                t.AddMulti();
-                Obj("No3D", null, "Manager3D");
-            });
+            s = Scene2D.Load(more: t => t.AddMulti());
             // this device's twins, and the other device's copies of the two views
             View<PlayerSCMulti>(1, true);
             rival = View<PlayerSCMulti>(2, false);
@@ -215,7 +211,7 @@ public class RaceTests : GameTest
         var way = s.Multi.KeySolV.Take(6).ToList();
         foreach (var to in way)
         {
-            rivalThere.GetComponent<PhotonView>().RPC("MoveTr", PhotonTargets.Others, to, 0, 0);
+            rivalThere.GetComponent<PhotonView>().RPC("MoveTr", PhotonTargets.Others, to, 0, 0f);
         }
         Assert.Equal(s.Player.spd * (1 + (way.Count - 1) * 0.5f), Field<float>(rival, "spd"));
         Until(() => rival.transform.position == way.Last(), 1);
