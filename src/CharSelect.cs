@@ -37,7 +37,7 @@ public class CHarSelect : MonoBehaviour
                 OnMouseDown();
             }
         }
-        else
+        else if (PlayerPrefs.GetInt("CharCindex") == 0)
         {
             PlayerPrefs.SetInt("Char", 0);
         }

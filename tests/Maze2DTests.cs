@@ -91,7 +91,11 @@ public class Maze2DTests : GameTest
                 var tile = Obj("Tile", row.transform);
                 tile.AddComponent<Image>();
                 Add<Image>("Face", tile.transform).sprite = new Sprite { name = "hero_" + id };
-                tiles.Add(tile.AddComponent<CHarSelect>());
+            }
+            // the saved tile starts before the first one
+            for (int i = 2; i >= 0; i--)
+            {
+                tiles.Insert(0, row.transform.GetChild(i).gameObject.AddComponent<CHarSelect>());
             }
         });
         Engine.Frame();
