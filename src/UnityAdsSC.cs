@@ -34,6 +34,9 @@ public void InitializedAds(){
 	void OnEnable(){
 	SceneManager.sceneLoaded += OnSceneLoaded;
 		}
+	void OnDisable(){
+	SceneManager.sceneLoaded -= OnSceneLoaded;
+		}
 	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 {
 	GameObject ObjM3D = GameObject.FindGameObjectWithTag ("Manager3D");
