@@ -35,7 +35,7 @@ public class CAmSOl3d : MonoBehaviour {
 	void Update () {
 		if (lock1) {
 			timer += Time.deltaTime;
-			tmrTx.text = (int) (MaxT - timer % 60) + " sec";
+			tmrTx.text = (int) (MaxT - timer) + " sec";
 			if (timer > MaxT) {
 				lock1 = false;
 				timer = 0;

@@ -34,6 +34,7 @@ public class CheckInterenet : MonoBehaviour
             // Internet is Working!
             Connected = true;
         }
+        www.Dispose();
         // The UI is only toggled when the state changes or on the first result.
         if (Connected != PrevConn || !firstl)
         {

@@ -67,7 +67,7 @@ public class TutorialBtns : MonoBehaviour {
 
 	void Update(){
 		if (ChkAngle) {
-			if ( (int)PlayerTr.eulerAngles.y == toAngl) {
+			if ( Mathf.RoundToInt(PlayerTr.eulerAngles.y) == toAngl) {
 				ChkAngle = false;
 				if(JumpTut){
 				JumpTut.SetActive(false);
