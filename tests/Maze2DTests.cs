@@ -158,12 +158,13 @@ public class Maze2DTests : GameTest
         Assert.Equal(Color.green, s.Player.MyKeyIcon.color);
         // the slide ends on the key, so a swipe there is taken at once
         var key = s.Maze.AllPaths[s.Maze.KeypathIdx].Last();
+        var keyCell = s.Maze.AllCellsLi[key].GetComponent<CellSC>();
         int back = s.Player.TrMovesL.Last() ^ 1;
         s.Player.MoveP(back);
         Settle(s);
-        s.Maze.AllCellsLi[key].GetComponent<CellSC>().Key = true;
+        keyCell.Key = true;
         s.Player.MoveP(back ^ 1);
-        Until(() => !s.Maze.AllCellsLi[key].GetComponent<CellSC>().Key, 5);
+        Until(() => !keyCell.Key, 5);
         s.Player.MoveP(back);
         Engine.Run(0.5f);
         Assert.NotEqual(key, At(s));
