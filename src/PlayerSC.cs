@@ -429,7 +429,9 @@ public class PlayerSC : MonoBehaviour {
                     if (MyKeyIcon) {
                         MyKeyIcon.color = Color.green;
                     }
-                    Lock1 = false;
+                    if (!KeepMoving()) {
+                        Lock1 = false;
+                    }
                 } else if (!KeepMoving()) {
                     Lock1 = false;
                 }

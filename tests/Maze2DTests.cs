@@ -163,8 +163,10 @@ public class Maze2DTests : GameTest
         s.Player.MoveP(back);
         Settle(s);
         keyCell.Key = true;
+        s.Player.StepSFX.isPlaying = false;
         s.Player.MoveP(back ^ 1);
         Until(() => !keyCell.Key, 5);
+        Assert.True(s.Player.StepSFX.isPlaying);
         s.Player.MoveP(back);
         Engine.Run(0.5f);
         Assert.NotEqual(key, At(s));
