@@ -43,7 +43,7 @@ public class Bot2d : MonoBehaviour
         ChncOfPlyrwin = Random.Range(0.2f, 0.8f);
         // The integer division steps the multiplier every two levels: lvl 3 gives 1.4, lvl 4 gives
         // 1.8.
-        float diffmul = 1 + ((float)(lvl / 2) * 0.4f);
+        float diffmul = 1 + (lvl / 2) * 0.4f;
         // Example: chance 0.5 at lvl 3 gives a first delay between 3 and 7 seconds.
         nxtMv = Random.Range(0.5f + (2f * ChncOfPlyrwin) + (lvl * 0.5f),(3f + 8 * ChncOfPlyrwin)) ;
         if (lvl >= 3)
@@ -69,7 +69,7 @@ public class Bot2d : MonoBehaviour
         AllCellsLi = MazeGenSC.AllCellsLi;
         SolutionIndx = MazeGenSC.SolutionIndx;
         KeyPath = MazeGenSC.AllPaths[MazeGenSC.KeypathIdx];
-        bool bc = false;
+        bool Diverged = false;
         for (int i = 0; i < SolutionIndx.Count; i++)
         {
             SolutV3.Add(AllCellsLi[SolutionIndx[i]].GetComponent<CellSC>().CenterSP.transform.position);
@@ -79,9 +79,9 @@ public class Bot2d : MonoBehaviour
             KeyPV3.Add(AllCellsLi[KeyPath[i]].GetComponent<CellSC>().CenterSP.transform.position);
             // crosspointDx is the last cell the key path shares with the solution. A split at
             // index 0 gives -1, which is clamped below.
-            if (bc == false && Vector3.Distance(KeyPV3[i], SolutV3[i]) > 0.5f)
+            if (Diverged == false && Vector3.Distance(KeyPV3[i], SolutV3[i]) > 0.5f)
             {
-                bc = true;
+                Diverged = true;
                 crosspointDx = i - 1;
             }
         }
@@ -110,12 +110,12 @@ public class Bot2d : MonoBehaviour
     {
         // Hero index 0 keeps the bot's default sprite.
         int[] indices = {0,1,7,8,11,9,16,15};
-        int randomIndex = indices[ Random.Range(0, indices.Length)];
-        if (randomIndex != 0)
+        int charIdx = indices[ Random.Range(0, indices.Length)];
+        if (charIdx != 0)
         {
-            Sprite SPr = manager.Heroes[randomIndex]; BotIcon.sprite = SPr;
-            SpriteRenderer Img = GetComponent<SpriteRenderer>();
-            Img.sprite = SPr; Img.color = Color.white;
+            Sprite SPr = manager.Heroes[charIdx]; BotIcon.sprite = SPr;
+            SpriteRenderer SR = GetComponent<SpriteRenderer>();
+            SR.sprite = SPr; SR.color = Color.white;
         }
         if (PlayerPrefs.GetInt("Char") != 0)
             PlayerIcon.sprite = manager.Heroes[PlayerPrefs.GetInt("Char")]; 
@@ -159,21 +159,21 @@ public class Bot2d : MonoBehaviour
         // rays hit.
         AvailbDir.Clear(); DirCnt = 0; HitsL.Clear();
         for (int i = 0; i < 4; i++) { GetHitTrans(DirCnt, false); DirCnt++; }        
-        int RevIdx = 0, wdir = 0,mdir =0;
+        int RevIdx = 0, CntDir = 0,CorrectDir =0;
         if (TDir == 0) {/*up*/ RevIdx = 1; }else if (TDir == 1){/*down*/ RevIdx = 0; }
         else if (TDir == 2) {/*right*/ RevIdx = 3; } else{/*left*/ RevIdx = 2; }
         for (int i = 0; i < HitsL.Count; i++)
         {
             if (i != RevIdx)
             {
-                if (HitsL[i].tag != "wl") { wdir++;mdir = i;AvailbDir.Add(i); }
+                if (HitsL[i].tag != "wl") { CntDir++;CorrectDir = i;AvailbDir.Add(i); }
             }
         }
         // One opening apart from the way back is a corridor, so the bot keeps going. A dead end
         // targets the reverse direction. A junction leaves ToTarg unchanged. Only the corridor
         // returns true.
-        if (wdir == 1) { ToTarg = HitsL[mdir];  ToTargPos = ToTarg.position; TDir = mdir; return true; }
-        else if(wdir == 0) { ToTarg = HitsL[RevIdx]; ToTargPos = ToTarg.position; TDir = RevIdx; return false; }
+        if (CntDir == 1) { ToTarg = HitsL[CorrectDir];  ToTargPos = ToTarg.position; TDir = CorrectDir; return true; }
+        else if(CntDir == 0) { ToTarg = HitsL[RevIdx]; ToTargPos = ToTarg.position; TDir = RevIdx; return false; }
         return false;
     }
     void GetHitTrans(int DirCnt,bool Single)
@@ -233,8 +233,8 @@ public class Bot2d : MonoBehaviour
     {
         GetPercntTOsol();
         // The int overload gives 0 to 5, so a 1 in 6 long pause shrinks as progress rises.
-        int ilogic = (int)Random.Range(0, 6);
-        if (ilogic == 2)
+        int Roll = Random.Range(0, 6);
+        if (Roll == 2)
         {
             nxtMv = Random.Range(0.5f + 2f*ChncOfPlyrwin, 3f + 5 * ChncOfPlyrwin) * (1f- PercentTosol);
         }
@@ -243,30 +243,30 @@ public class Bot2d : MonoBehaviour
             nxtMv = Random.Range(0.1f + 0.6f * ChncOfPlyrwin, 0.8f + 1 * ChncOfPlyrwin) ;
         }
         // Higher levels make the early long pause more likely, at 1 in (10 - lvl).
-        ilogic = (int)Random.Range(0, 10-lvl);
-        if(ilogic == 2 & PercentTosol< 0.5f)
+        Roll = Random.Range(0, 10-lvl);
+        if(Roll == 2 & PercentTosol< 0.5f)
         {
             nxtMv = Random.Range(4f + 2f * ChncOfPlyrwin, 3f + 8 * ChncOfPlyrwin);
         }
         if (GetPInMaze())
         {
-            // Example: chance 0.5 gives Max 2 and Maxrnd 0 to 4, so a detour comes 1 time in 5. A
+            // Example: chance 0.5 gives Max 2 and DivertRoll 0 to 4, so a detour comes 1 time in 5. A
             // lower player chance means fewer detours.
-            int Max = Mathf.CeilToInt(4 * (1 - ChncOfPlyrwin));int Maxrnd;
+            int Max = Mathf.CeilToInt(4 * (1 - ChncOfPlyrwin));int DivertRoll;
             if(ChncOfPlyrwin <= 1)
             {
-                Maxrnd = Random.Range(0, 3 + Max);
+                DivertRoll = Random.Range(0, 3 + Max);
             }
             else
             {
-                Maxrnd = Random.Range(0, 5-Mathf.CeilToInt(lvl * 0.5f));
+                DivertRoll = Random.Range(0, 5-Mathf.CeilToInt(lvl * 0.5f));
             }
             // Beyond 60% progress the bot never detours.
             if (PercentTosol > 0.6f)
             {
-                Maxrnd = 100;
+                DivertRoll = 100;
             }
-            if (Maxrnd != 0 || Reverting == true)
+            if (DivertRoll != 0 || Reverting == true)
             {
                 if (DivertLst.Count > 0) { RevertToPath(); } else { FindDirc(); }
             }
@@ -278,15 +278,15 @@ public class Bot2d : MonoBehaviour
                     Reverting = true;
                 }
                 DivrtB = true;
-                int itempD = Random.Range(0, 4);
+                int DivertDir = Random.Range(0, 4);
                 // At the first-step cell, down (1) is excluded.
                 if (Vector3.Distance(transform.position, FirstTrStep.position) < 0.5f)
                 {
                     print("first step   ****");
-                    int[] indices = { 0, 2, 3 };
-                    itempD = indices[Random.Range(0, indices.Length)];
+                    int[] DivertDirs = { 0, 2, 3 };
+                    DivertDir = DivertDirs[Random.Range(0, DivertDirs.Length)];
                 }
-                MoveP(itempD);
+                MoveP(DivertDir);
             }
         }
     }
@@ -305,17 +305,17 @@ public class Bot2d : MonoBehaviour
     /// <summary>
     /// The x offset wins over y, with a 0.1 tolerance. Anything else returns down.
     /// </summary>
-    int PosToDir(Vector3 toposx)
+    int PosToDir(Vector3 toPos)
     {
-        if (toposx.x - transform.position.x > 0.1f)
+        if (toPos.x - transform.position.x > 0.1f)
         {          
             return 2;
         }
-        else if (toposx.x - transform.position.x < -0.1f)
+        else if (toPos.x - transform.position.x < -0.1f)
         {
             return 3;
         }
-        if (toposx.y - transform.position.y > 0.1f)
+        if (toPos.y - transform.position.y > 0.1f)
         {
             return 0;
         }
@@ -325,41 +325,41 @@ public class Bot2d : MonoBehaviour
     {
         for(int i = 0; i < CurrentSol.Count; i++)
         {
-            float TempPercnttoSol = Vector3.Distance(CurrentSol[i], transform.position);
-            if(TempPercnttoSol < 0.5f)
+            float Dist = Vector3.Distance(CurrentSol[i], transform.position);
+            if(Dist < 0.5f)
             {
                 // Example: cell 5 of an 11-cell path gives 0.5. Off the path, the value stays
                 // unchanged.
-                PercentTosol = (float)(i) / (CurrentSol.Count -1);
+                PercentTosol = (float)i / (CurrentSol.Count -1);
                 break;
             }
         }
     }
     void FindDirc()
     {
-        // Off the path, iSdx stays 0, so the bot heads for the path's first cell.
-        int iSdx = 0;
+        // Off the path, newIdx stays 0, so the bot heads for the path's first cell.
+        int newIdx = 0;
         for (int i = 0;i < CurrentSol.Count;i++)
         {
-            float TempPercnttoSol = Vector3.Distance(CurrentSol[i], transform.position);
-            if (TempPercnttoSol < 0.5f)
+            float Dist = Vector3.Distance(CurrentSol[i], transform.position);
+            if (Dist < 0.5f)
             {
-                iSdx = i + 1;
+                newIdx = i + 1;
                 break;
             }
         }
-        if (iSdx < CurrentSol.Count)
+        if (newIdx < CurrentSol.Count)
         {
-            if (CurrentSol[iSdx].x - transform.position.x > 0.1f)
+            if (CurrentSol[newIdx].x - transform.position.x > 0.1f)
             { MoveP(2); }
-            else if (CurrentSol[iSdx].x - transform.position.x < -0.1f)
+            else if (CurrentSol[newIdx].x - transform.position.x < -0.1f)
             { MoveP(3); }
-            else if (CurrentSol[iSdx].y - transform.position.y > 0.1f)
+            else if (CurrentSol[newIdx].y - transform.position.y > 0.1f)
             { MoveP(0); }
-            else if (CurrentSol[iSdx].y - transform.position.y < -0.1f)
+            else if (CurrentSol[newIdx].y - transform.position.y < -0.1f)
             { MoveP(1); }
         }
-        else if(iSdx >= CurrentSol.Count & SolPathCount < 2)
+        else if(newIdx >= CurrentSol.Count & SolPathCount < 2)
         {
             SolPathCount++;
             if (SolPathCount == 1)

@@ -98,7 +98,7 @@ public class BotPlayer : MonoBehaviour
         AllCellsLi = MazeGenSC.AllCellsLi;
         SolutionIndx = MazeGenSC.SolutionIndx;
         KeyPath = MazeGenSC.AllPaths[MazeGenSC.KeypathIdx];
-        bool SolTrue = false;
+        bool Diverged = false;
 
         for (int i = 0; i < SolutionIndx.Count; i++)
         {
@@ -111,9 +111,9 @@ public class BotPlayer : MonoBehaviour
             // Short-circuit evaluation keeps SolutV3 from being indexed after the first
             // divergence. crosspointDx becomes the last index the key path shares with the
             // solution, and stays 0 if the paths never diverge.
-            if(!SolTrue && Vector3.Distance(KeyPV3[j],SolutV3[j])>0.5f)
+            if(!Diverged && Vector3.Distance(KeyPV3[j],SolutV3[j])>0.5f)
             {
-                SolTrue = true;
+                Diverged = true;
                 crosspointDx = j - 1;
             }
         }
@@ -232,8 +232,8 @@ public class BotPlayer : MonoBehaviour
             DirCnt++;
         }
         int revrsDir = 0;
-        int poosCnt = 0;
-        int lstIdx = 0;
+        int CntDir = 0;
+        int CorrectDir = 0;
 
         // Directions 0/1 and 2/3 are opposite pairs.
         if(TDir == 0)
@@ -254,20 +254,20 @@ public class BotPlayer : MonoBehaviour
         {
             if(i!=revrsDir && HitsL[i].tag != "wl")
             {
-                poosCnt++;
-                lstIdx = i;
+                CntDir++;
+                CorrectDir = i;
                 AvailbDir.Add(i);
             }
         }
-        if(poosCnt==1)
+        if(CntDir==1)
         {
-            ToTarg = HitsL[lstIdx];
+            ToTarg = HitsL[CorrectDir];
             ToTargPos = ToTarg.position;
-            TDir = lstIdx;
+            TDir = CorrectDir;
             return true;
         } else
         {
-            if(poosCnt == 0)
+            if(CntDir == 0)
             {
                 ToTarg = HitsL[revrsDir];
                 ToTargPos = ToTarg.position;
@@ -374,8 +374,8 @@ public class BotPlayer : MonoBehaviour
     void Pauses()
     {
         GetPercntTOsol();
-        int p = (Random.Range(0, 6));
-        if(p == 2)
+        int Roll = Random.Range(0, 6);
+        if(Roll == 2)
         {
             nxtMv = Random.Range(0.5f + 2 * ChncOfPlyrwin, 3 + 5 * ChncOfPlyrwin) * (1 - PercentTosol);
         }
@@ -386,8 +386,8 @@ public class BotPlayer : MonoBehaviour
 
         // The chance is 1 in (10 - lvl), for example 1 in 6 at level 4. It only applies before the
         // halfway point.
-        int eEn = Random.Range(0, 10-lvl);
-        if(eEn == 2 & PercentTosol < 0.5f)
+        int EarlyRoll = Random.Range(0, 10-lvl);
+        if(EarlyRoll == 2 & PercentTosol < 0.5f)
         {
             nxtMv = Random.Range(4 + 2 * ChncOfPlyrwin, 3 + 8 * ChncOfPlyrwin);
         }
@@ -399,24 +399,24 @@ public class BotPlayer : MonoBehaviour
             // A roll of 0 means a detour. A chance of 0.2 gives ceil(3.2) = 4, so the range is
             // 0..6 and the odds are 1 in 7. A chance of 0.8 gives ceil(0.8) = 1, so the odds are 1
             // in 4.
-            float sssadsa = Mathf.CeilToInt(4 * (1 - ChncOfPlyrwin));
-            int aaad;
+            int Max = Mathf.CeilToInt(4 * (1 - ChncOfPlyrwin));
+            int DivertRoll;
 
             if (ChncOfPlyrwin <= 1)
             {
-                aaad = Random.Range(0, 3 + (int)sssadsa);
+                DivertRoll = Random.Range(0, 3 + Max);
             } else
             {
-                aaad = Random.Range(0, 5-Mathf.CeilToInt(lvl * 0.5f));
+                DivertRoll = Random.Range(0, 5-Mathf.CeilToInt(lvl * 0.5f));
             }
             
             // No detours once the bot is past 60% of the current path.
             if(PercentTosol>0.6f)
             {
-                aaad = 100;
+                DivertRoll = 100;
             }
             // Any unfinished detour is retraced before the bot resumes its path.
-            if (aaad != 0 || Reverting)
+            if (DivertRoll != 0 || Reverting)
             {
                 if (DivertLst.Count > 0)
                     RevertToPath();
@@ -431,14 +431,14 @@ public class BotPlayer : MonoBehaviour
                     Reverting = true;
 
                 DivrtB = true;
-                int oss = Random.Range(0, 4);
+                int DivertDir = Random.Range(0, 4);
                 if (Vector3.Distance(transform.position, FirstTrStep.position) < 0.5f)
                 {
                     print("first step   ****");
-                    int[] stss = { 0, 2, 3 };
-                    oss = stss[Random.Range(0, stss.Length)];
+                    int[] DivertDirs = { 0, 2, 3 };
+                    DivertDir = DivertDirs[Random.Range(0, DivertDirs.Length)];
                 }
-                MoveP(oss);
+                MoveP(DivertDir);
             }
         }
     }
@@ -470,17 +470,17 @@ public class BotPlayer : MonoBehaviour
     /// The x difference is checked before z, with a tolerance of 0.1. The fallback is 1, even when
     /// the position is unchanged.
     /// </summary>
-    int PosToDir(Vector3 toposx)
+    int PosToDir(Vector3 toPos)
     {
-        if (toposx.x - transform.position.x > 0.1f)
+        if (toPos.x - transform.position.x > 0.1f)
         {
             return 2;
         }
-        else if (toposx.x - transform.position.x < -0.1f)
+        else if (toPos.x - transform.position.x < -0.1f)
         {
             return 3;
         }
-        else if (toposx.z - transform.position.z > 0.1f)
+        else if (toPos.z - transform.position.z > 0.1f)
         {
             return 0;
         }
@@ -498,10 +498,10 @@ public class BotPlayer : MonoBehaviour
     {
         for (int i = 0; i < CurrentSol.Count; i++)
         {
-            float jdis = Vector3.Distance(CurrentSol[i], transform.position);
-            if (jdis < 0.5f)
+            float Dist = Vector3.Distance(CurrentSol[i], transform.position);
+            if (Dist < 0.5f)
             {
-                PercentTosol = (float)i / ((float)(CurrentSol.Count - 1));
+                PercentTosol = (float)i / (CurrentSol.Count - 1);
                 break;
             }
         }
@@ -516,8 +516,8 @@ public class BotPlayer : MonoBehaviour
         int newIdx = 0;
         for (int i = 0; i < CurrentSol.Count; i++)
         {
-            float jdis = Vector3.Distance(CurrentSol[i], transform.position);
-            if (jdis < 0.5f)
+            float Dist = Vector3.Distance(CurrentSol[i], transform.position);
+            if (Dist < 0.5f)
             {
                 newIdx = i+1;
                 break;
@@ -583,7 +583,6 @@ public class BotPlayer : MonoBehaviour
 
     void Update()
     {
-        bool True = true;
         if (Lock2)
         {
             timerB += Time.deltaTime;
@@ -617,7 +616,7 @@ public class BotPlayer : MonoBehaviour
                     Lock2 = true;
                     Lock1 = false;
                 }
-                else if(cellSC.Key==True&!KeyColl)
+                else if(cellSC.Key&!KeyColl)
                 {
                     multiManager.GoVisible();
                     BotKeyIcon.color = Color.green;
