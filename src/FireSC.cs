@@ -36,14 +36,13 @@ public class FireSC : MonoBehaviour
         transform.position = PostTrans.position;
         // The hazard faces the first active child that is not Cntr. The Bfire angle is always 90
         // degrees more than the normal one, for example U gives 180 normally and 270 with Bfire.
-        int posBranchCount = PostTrans.parent.childCount;
-        Transform Onel = PostTrans.parent;
-        for (int i = 0; i < posBranchCount; i++)
+        Transform Cell = PostTrans.parent;
+        for (int i = 0; i < Cell.childCount; i++)
         {
-            var childs = Onel.GetChild(i).gameObject;
-            if (childs.name != "Cntr" & childs.activeSelf)
+            var child = Cell.GetChild(i).gameObject;
+            if (child.name != "Cntr" & child.activeSelf)
             {
-                if (childs.name == "U")
+                if (child.name == "U")
                 {
                     if (Bfire)
                     {
@@ -53,7 +52,7 @@ public class FireSC : MonoBehaviour
                         transform.localEulerAngles = new Vector3(0f, 0f, 180f);
                     }
                 }
-                else if (childs.name == "D")
+                else if (child.name == "D")
                 {
                     if (Bfire)
                     {
@@ -64,7 +63,7 @@ public class FireSC : MonoBehaviour
                         transform.localEulerAngles = new Vector3(0f, 0f, 0f);
                     }
                 }
-                else if (childs.name == "L")
+                else if (child.name == "L")
                 {
                     if (Bfire)
                     {
@@ -75,7 +74,7 @@ public class FireSC : MonoBehaviour
                         transform.localEulerAngles = new Vector3(0f, 0f, -90f);
                     }
                 }
-                else if (childs.name == "R")
+                else if (child.name == "R")
                 {
                     if (Bfire)
                     {

@@ -71,7 +71,7 @@ public class PlayerSC : MonoBehaviour {
     /// </summary>
     void Start() {
         WallLyer = 16896;
-        Scl = transform.localScale.x * (0.4f);
+        Scl = transform.localScale.x * 0.4f;
     }
 
     void ThrillrSettings() {
@@ -185,8 +185,7 @@ public class PlayerSC : MonoBehaviour {
         TrMovesL.Add(Dir);
 
         TrackIniPos = transform.position;
-        GameObject Tr = Instantiate(TrackPref, TracksP);
-        Transform Trans = Tr.transform;
+        Transform Trans = Instantiate(TrackPref, TracksP).transform;
         Trans.position = transform.position;
 
         Tracks.Add(Trans);

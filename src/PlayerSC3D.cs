@@ -29,8 +29,7 @@ public class PlayerSC3D : MonoBehaviour
             // Without it, the hit effect plays. EnterExit(false) runs in both cases.
             if (manager.KeyCollectedB)
             {
-                Collider col2 = col.transform.GetComponent<Collider>();
-                col2.isTrigger = true;
+                col.transform.GetComponent<Collider>().isTrigger = true;
 
             }
             else

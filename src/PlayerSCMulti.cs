@@ -307,13 +307,11 @@ public class PlayerSCMulti : PunBehaviour {
     /// point 5 gives 0.5; if no point is near, the last value is kept.
     /// </summary>
     float GetPercntTOsol3D() {
-        bool Lock2 = true;
-
         //only once
         if (!manager3D.KeyCollectedB && !lock3) {
             lock3 = true;
             CurrentSol = MultiManager.KeySolV;
-        } else if (lock3 == Lock2 && manager3D.KeyCollectedB == Lock2) {
+        } else if (lock3 && manager3D.KeyCollectedB) {
             lock3 = false;
             CurrentSol = MultiManager.SolV;
             Perc3D = 0;
@@ -340,13 +338,11 @@ public class PlayerSCMulti : PunBehaviour {
     /// state.
     /// </summary>
     float GetPercntTOsol() {
-        bool Lock2 = true;
-
         //only once
         if (!KeyCllctd && !lock3) {
             lock3 = true;
             CurrentSol = MultiManager.KeySolV;
-        } else if (lock3 == Lock2 && KeyCllctd == Lock2) {
+        } else if (lock3 && KeyCllctd) {
             lock3 = false;
             CurrentSol = MultiManager.SolV;
             PrevPerc = 0;

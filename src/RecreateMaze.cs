@@ -72,10 +72,7 @@ public class RecreateMaze : MonoBehaviour
 
         AllCells.Add(temp.transform);
 
-        float x = (CellSize * b) + width;
-        float y = height;
-        float z = (CellSize * a);
-        temp.transform.localPosition = new Vector3(x, y, z);
+        temp.transform.localPosition = new Vector3((CellSize * b) + width, height, CellSize * a);
 
         // The child count is read once; every child except "Cntr" is a wall that can be hidden.
         for (int i = temp.transform.childCount, c = 0; c < i; c++)

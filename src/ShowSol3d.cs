@@ -10,10 +10,10 @@ public class ShowSol3d : MonoBehaviour
 
     private void OnMouseDown()
     {
-        int a = PlayerPrefs.GetInt("hint");
+        int Uses = PlayerPrefs.GetInt("hint");
         // The first use is free and counted. After that, opening goes through the ad dialog, while
         // closing is always free.
-        if (a > 0)
+        if (Uses > 0)
         {
             if (SolCam.activeSelf)
             {
@@ -28,7 +28,7 @@ public class ShowSol3d : MonoBehaviour
         else
         {
             SolCam.SetActive(!SolCam.activeSelf);
-            PlayerPrefs.SetInt("hint", a + 1);
+            PlayerPrefs.SetInt("hint", Uses + 1);
         }
     }
 
