@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Level3D;
 
-/// <summary>Jobs 12-20: the 3D levels.</summary>
+/// <summary>The 3D levels.</summary>
 public class Level3DTests : GameTest
 {
     static Level3D Level(System.Action<Level3D> more = null)

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1-6: difficulty, character, the 2D maze, hazards, thriller mode, auto-navigate.</summary>
+/// <summary>Difficulty, character, the 2D maze, hazards, thriller mode, auto-navigate.</summary>
 public class Maze2DTests : GameTest
 {
     /// <summary>The cell the player stands on; -1 at the entrance.</summary>

@@ -13,7 +13,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 21-25: store, ads, leaderboard, rate and panels, internet check.</summary>
+/// <summary>Store, ads, leaderboard, rate and panels, internet check.</summary>
 public class MenuTests : GameTest
 {
     static MazeMapManager Menu()

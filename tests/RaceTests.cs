@@ -20,7 +20,7 @@ public class Peer : MonoBehaviour
     [PunRPC] void MoveTr(Vector3 to, int stage, float progress) { Moves.Add(to); }
 }
 
-/// <summary>Jobs 7-11: races against the bot and online, a rebuilt maze, invisibility.</summary>
+/// <summary>Races against the bot and online, a rebuilt maze, invisibility.</summary>
 public class RaceTests : GameTest
 {
     internal static T Field<T>(object o, string name)
