@@ -16,8 +16,7 @@ public class CHarSelect : MonoBehaviour
 
     void Start()
     {
-        var chldC = transform.parent.childCount;
-        for (int i = 0; i < chldC; i++)
+        for (int i = 0; i < transform.parent.childCount; i++)
         {
             CharsPLi.Add(transform.parent.GetChild(i).GetComponent<Image>());
         }
