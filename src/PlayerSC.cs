@@ -417,22 +417,23 @@ public class PlayerSC : MonoBehaviour {
                         manager.GameOver(ToTarg.parent);
                     }
                     Lock1 = false;
-                } else if (Celll.Key) {
-                    MazeGenSC.KeyB = false;
-                    Celll.Key = false;
-                    manager.UnlockExit();
-                    if (MultiPl) {
-                        PlayerMult.SendKeyCollected();
-                    }
+                } else {
+                    // the key is taken on the way; the stop there goes as at any other cell
+                    if (Celll.Key) {
+                        MazeGenSC.KeyB = false;
+                        Celll.Key = false;
+                        manager.UnlockExit();
+                        if (MultiPl) {
+                            PlayerMult.SendKeyCollected();
+                        }
 
-                    if (MyKeyIcon) {
-                        MyKeyIcon.color = Color.green;
+                        if (MyKeyIcon) {
+                            MyKeyIcon.color = Color.green;
+                        }
                     }
                     if (!KeepMoving()) {
                         Lock1 = false;
                     }
-                } else if (!KeepMoving()) {
-                    Lock1 = false;
                 }
             }
         }
